@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Quaretra.Network.Client;
+using Quaretra.Network.Model.Entity;
+using JoshH.UI;
+using Google.Impl;
+
+public static class HomeBarControl
+{
+    /// <summary>
+    /// Has no effect when called.
+    /// </summary>
+    public static void Hide()
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using Quaretra.Network.Strings;
+using Ext.Diagnostics.Exceptions;
+using Ext.Unity3D.Utils;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Quaretra.Network.Model.Entity
+{
+    /// <summary>
+    /// Store list together with its reset count.
+    /// </summary>
+    public class MyStoreInfo
+	{
+		public List<MyStore> storeList;
+		public int resetCount;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UnityLogsViewer
+{
+	/// <summary>
+	/// Component with no members of its own.
+	/// </summary>
+	public class Reporter : MonoBehaviour
+	{
+	}
+}
