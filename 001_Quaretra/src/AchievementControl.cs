@@ -1,11 +1,10 @@
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using System;
 using System.Collections.Generic;
 using Ext.Debugging;
 using Ext.Event;
-using Ext.UI;
 using Newtonsoft.Json.Linq;
 using Ext.Unity3D;
 

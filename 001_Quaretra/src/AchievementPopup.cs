@@ -5,9 +5,8 @@ using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using Ext.Async;
 using Ext.String;
-using DG.Tweening;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Unity3D.UI;
 
 namespace Quaretra

@@ -1,5 +1,3 @@
-using DG.Tweening;
-using Ext.Network;
 using Ext.Unity3D;
 using System;
 using System.Collections;

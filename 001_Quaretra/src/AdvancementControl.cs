@@ -1,10 +1,9 @@
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using Ext.Debugging;
 using System;
 using System.Collections.Generic;
-using Ext.UI;
 using Newtonsoft.Json.Linq;
 
 namespace Quaretra

@@ -1,7 +1,6 @@
-using DG.Tweening;
 using Ext.String;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 
 using Ext;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Debugging;
 using Quaretra.Network;
 using Quaretra.Network.Storage;

@@ -1,8 +1,7 @@
 using System.IO;
 using Ext.String;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Cdn.WWWFile;
-using SynchroSync.CommonData;
+using static Ext.Unity3D.Cdn.WWWFile;
 using UnityEngine;
 
 namespace Quaretra

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using Ext;
 using Ext.Unity3D;
-using Quaretra.Network.Protocol.Message;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using Ext.Debugging;

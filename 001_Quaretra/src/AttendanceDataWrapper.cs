@@ -5,10 +5,9 @@ using System.Collections.Generic;
 
 using Ext;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Debugging;
 
-using Quaretra.Network.Protocol.Message;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 

@@ -1,5 +1,3 @@
-using DataContainer;
-using Mina.Graphics;
 using System;
 using UnityEngine;
 using static ItemData;

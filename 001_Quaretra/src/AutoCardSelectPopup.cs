@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Ext.Unity3D;
 using Mina.Wrapper;
-using Spine.Unity;
 using Quaretra;
 
 /// <summary>

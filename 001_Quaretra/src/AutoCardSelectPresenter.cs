@@ -1,6 +1,3 @@
-using DataContainer;
-using Mina.Graphics;
-using Mina.Numerical;
 using UnityEngine;
 using static ItemData;
 

@@ -4,9 +4,8 @@ using System;
 using System.Collections.Generic;
 
 using Ext;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
-using Quaretra.Network.Protocol.Message;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using Quaretra.Network;
-using Quaretra.Network.Protocol.Message;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using Ext.Debugging;

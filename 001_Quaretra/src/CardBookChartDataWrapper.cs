@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using Ext.Debugging;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace Quaretra
 {

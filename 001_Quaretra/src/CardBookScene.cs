@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ext.Net;
 using Ext.String;
 using UnityEngine;
 

@@ -2,15 +2,10 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using LitJson;
 using Newtonsoft.Json;
 using Ext.String;
 using Ext.Unity3D;
-using Mina.ArcadeZone;
-using Mina.Ctrl;
 using Ext.Unity3D.UI;
-using Mina.Const;
 
 namespace Quaretra
 {

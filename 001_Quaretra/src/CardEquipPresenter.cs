@@ -1,4 +1,3 @@
-using DataContainer;
 using Mina.Wrapper;
 
 namespace Quaretra {

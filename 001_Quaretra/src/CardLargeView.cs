@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Ext.Collections;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;

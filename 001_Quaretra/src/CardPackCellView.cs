@@ -4,11 +4,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
-using Mina.Scene;
 using Mina.Wrapper;
-using Linearstar.Mina.Serialize;
 using Quaretra.Network.Model.Entity;
-using Mina.Localize;
 
 namespace Quaretra
 {

@@ -1,4 +1,3 @@
-using Ext.Collections;
 using System;
 
 namespace Quaretra

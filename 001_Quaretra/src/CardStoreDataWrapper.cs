@@ -4,7 +4,7 @@ using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using Ext;
 using Ext.Debugging;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace Quaretra
 {

@@ -1,15 +1,13 @@
 using Ext;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext.Unity3D.UI.Controls.Scrolls;
-using Ext.Unity3D.UI.Effects;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace Quaretra
 {

@@ -1,7 +1,7 @@
 using System;
 using Ext.Async;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Unity3D.UI;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine;

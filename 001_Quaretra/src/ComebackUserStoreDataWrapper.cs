@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 namespace Quaretra
 {

@@ -2,11 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using EnhancedUI.EnhancedScroller;
-using Mina.Scene;
 using Mina.Wrapper;
-using Linearstar.Mina.Serialize;
 using Quaretra.Network.Model.Entity;
-using Mina.Localize;
 
 namespace Quaretra
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using Quaretra;
 using Quaretra.Network.Model.Entity;
 using Mina.Wrapper;
-using LitJson;
 using Ext;
 
 namespace Quaretra

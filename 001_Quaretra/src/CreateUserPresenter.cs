@@ -4,7 +4,6 @@ using Mina.Wrapper;
 using Quaretra.Network.Model.Entity;
 using UnityEngine;
 using Facebook.Unity;
-using Tapjoy;
 
 
 namespace Quaretra

@@ -1,4 +1,3 @@
-using Ext.String.Variant;
 using UnityEngine;
 using UnityEngine.UI;
 

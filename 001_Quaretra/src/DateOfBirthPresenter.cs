@@ -1,8 +1,6 @@
 using Ext;
 using UnityEngine;
 using Quaretra.Network.Model.Entity;
-using Quaretra.Network.Model.Response;
-using Quaretra.Network.Model.Request;
 using Mina.Wrapper;
 
 using Quaretra;

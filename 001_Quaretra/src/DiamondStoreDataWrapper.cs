@@ -1,7 +1,7 @@
 using Ext;
 using Ext.Debugging;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Unity3D.UI;
 using System;
 using System.Collections.Generic;

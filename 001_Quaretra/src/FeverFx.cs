@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.quaretra.project.ngui;
-using Ext.Unity3D.ScriptEvent;
 using System;
 using Ext.Collection.AntiGC;
 using Ext.Unity3D;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.String;
-using Radives;
-using Distribution;
 
 namespace Quaretra
 {

@@ -1,7 +1,6 @@
 using Quaretra;
 using Quaretra.Network.Model.Entity;
 using Ext;
-using Mina.Common;
 using Mina.Wrapper;
 using Newtonsoft.Json;
 using System;

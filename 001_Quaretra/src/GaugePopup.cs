@@ -7,7 +7,6 @@ using Ext.Unity3D.Cdn;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.String;
-using Radives;
 
 namespace Quaretra
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Model.Entity;
-using JoshH.UI;
 using Google.Impl;
 
 public static class HomeBarControl

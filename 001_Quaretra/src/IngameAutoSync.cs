@@ -1,6 +1,5 @@
 using System;
 using Ext.Unity3D;
-using Ext.Unity3D.ScriptEvent;
 using Ext.Collection.AntiGC;
 using UnityEngine;
 using com.quaretra.project.ngui;

@@ -1,5 +1,5 @@
 using Quaretra.Network;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using Quaretra.Network.Storage;

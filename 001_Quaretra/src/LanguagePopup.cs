@@ -1,7 +1,6 @@
 using Ext.Unity3D;
 using UnityEngine;
 using UnityEngine.UI;
-using Ext.Attribute;
 using Ext.String;
 
 namespace Quaretra

@@ -1,8 +1,8 @@
-using Quaretra.Ext;
-using Quaretra.Ext.Event;
-using Quaretra.Ext.Collection.AntiGC;
+using Ext;
+using Ext.Event;
+using Ext.Collection.AntiGC;
 using Quaretra.Network.Command;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Model.Entity;
 using System;
 using System.Collections.Generic;

@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LitJson;
 using Quaretra.Network;
 using Quaretra.Network.Model.Entity;
 using Ext;
 using Ext.Collection.AntiGC;
 using Ext.String;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 
 using Mina.Wrapper;
 

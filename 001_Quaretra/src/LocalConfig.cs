@@ -2,8 +2,6 @@ namespace Quaretra
 {
 using UnityEngine;
 
-using Quaretra.Assets;
-using Quaretra.Assets.AssetBundle;
 
 /// <summary>
 /// Static switch read elsewhere; it is a mutable field rather than a const, so it can be changed at

@@ -1,4 +1,4 @@
-using Quaretra.Ext.Collection.AntiGC;
+using Ext.Collection.AntiGC;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using System;

@@ -5,7 +5,7 @@ using Ext;
 using Ext.Unity3D;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 

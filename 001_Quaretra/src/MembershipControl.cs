@@ -1,9 +1,9 @@
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using System;
 using System.Collections.Generic;
-using Quaretra.Ext.Unity3D.Cdn;
+using Ext.Unity3D.Cdn;
 
 namespace Quaretra
 {
@@ -28,7 +28,7 @@ namespace Quaretra
             {
                 IsOpened = false;
 				IsReceipt = false;
-				LastOpenTime = Quaretra.Ext.SystemExtension.DateNone;
+				LastOpenTime = Ext.SystemExtension.DateNone;
             }
         }
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Ext.Unity3D;
-using Ext.Unity3D.Messenger;
 using Ext.Async;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;

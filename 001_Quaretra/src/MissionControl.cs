@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Quaretra.RhythmBTSBand;
-using Quaretra.RhythmBTSBand.Mission;
 namespace Quaretra
 {
 	public class MissionControl

@@ -9,14 +9,12 @@ using System.IO;
 using System.Text;
 
 using Quaretra.Network.Command;
-using Quaretra.Network.Model.Dto;
 using Quaretra.Network.Model.Entity;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using Ext.FsmModule;
 
 namespace Quaretra {
   public static class MusicRankingControl {

@@ -1,6 +1,4 @@
-using Ext.FsmModule;
 using Quaretra.Network.Command;
-using Quaretra.Network.Model.Dto;
 
 namespace Quaretra {
   public static class MyRoomControl {

@@ -1,6 +1,3 @@
-using Mina.Core;
-using Mina.Core.UI.String;
-using Mina.Extension;
 using Mina.Wrapper;
 using System;
 using System.Collections.Generic;

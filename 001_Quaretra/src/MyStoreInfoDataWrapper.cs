@@ -6,7 +6,6 @@ using Quaretra.Network.Storage;
 using Quaretra.Network.Model.Asset;
 
 using Ext;
-using Ext.Net;
 using Ext.Collection.AntiGC;
 
 using Debug = Ext.Debug;

@@ -3,8 +3,6 @@ using System.Collections;
 using Quaretra.Network.Model.Entity;
 using Ext.Async;
 using Ext.Event;
-using Ext.Extensions.Locale;
-using Ext.List;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;

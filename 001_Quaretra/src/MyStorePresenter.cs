@@ -3,7 +3,6 @@ namespace Quaretra
 	using System;
     using System.Collections.Generic;
     using UnityEngine;
-    using Mina.Ext.MiniJSON;
     using Mina.Wrapper;
     using Ext.String;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
-using Mina.Gamedata.XmlData;
 using UnityEngine;
 using UnityEngine.UI;
 

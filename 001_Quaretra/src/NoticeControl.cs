@@ -4,7 +4,7 @@ namespace Quaretra
     using System.Collections;
     using System.Collections.Generic;
     using System.Text;
-    using Quaretra.Network.Client;
+    using static Quaretra.Network.Client;
     using Quaretra.Network.Command;
     using Quaretra.Network.Model.Entity;
     using Ext;
@@ -13,9 +13,6 @@ namespace Quaretra
     using Ext.String;
     using Ext.Unity3D;
     using Ext.Unity3D.Cdn;
-    using Ext.Unity3D.Cdn.BasicControls;
-    using Ext.Unity3D.Debugging;
-    using Ext.Unity3D.Misc;
     using UnityEngine;
     using Object = UnityEngine.Object;
 

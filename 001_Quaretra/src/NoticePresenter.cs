@@ -2,7 +2,6 @@ namespace Quaretra
 {
 	using System;
     using System.Collections.Generic;
-    using Mina.Ext.MiniJSON;
     using Mina.Wrapper;
     using UnityEngine;
     using UnityEngine.UI;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ext.Debugging;
 using Sysb;
-using Ext.Text;
 using Ext.Unity3D;
 using UnityEngine;
 namespace Quaretra

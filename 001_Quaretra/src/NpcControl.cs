@@ -4,8 +4,6 @@ namespace Quaretra {
     using Ext;
     using Ext.Async;
     using Ext.Unity3D;
-    using Ext.Unity3D.Profiling;
-    using Ext.Unity3D.Misc;
     using Quaretra.Network.Command;
     using Quaretra.Network.Model.Entity;
     using Newtonsoft.Json;

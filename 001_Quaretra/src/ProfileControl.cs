@@ -2,8 +2,7 @@ namespace Quaretra {
     using Ext;
     using Ext.Async;
     using Ext.Unity3D;
-    using Ext.Unity3D.Profiling;
-    using Quaretra.Network.Client;
+    using static Quaretra.Network.Client;
     using Quaretra.Network.Command;
     using Newtonsoft.Json.Linq;
     using System;

@@ -1,4 +1,3 @@
-using Ext.UnityEditor;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;

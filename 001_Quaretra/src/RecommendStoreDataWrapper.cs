@@ -6,7 +6,7 @@ using Ext;
 using Ext.Async;
 using Ext.Debugging;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,4 +1,3 @@
-using Ext.UnityEditor;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Ext.UnityEditor;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Mina.Core;
 using Mina.Wrapper;
 using Ext.Collection;
 using Ext.Collection.AntiGC;
 using Ext.String;
 using Ext.Unity3D.Cdn;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 
 namespace Quaretra
 {

@@ -3,27 +3,13 @@ using UnityEngine.UI;
 using EnhancedUI.EnhancedScroller;
 
 using Ext;
-using Ext.Animation;
 using Ext.Async;
-using Ext.Collections;
-using Ext.IO;
-using Ext.Info;
-using Ext.Localize;
-using Ext.Lua;
-using Ext.Net;
-using Ext.Scene;
-using Ext.UI;
 using Ext.Unity3D;
-using Ext.Unity3D.Application;
-using Ext.Unity3D.AssetBundle;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.IO;
-using Ext.Unity3D.Localize;
 using Ext.Unity3D.UI;
 using Ext.String;
 using Mina.Wrapper;
 using Quaretra;
-using DG.Tweening;
 
 namespace Quaretra
 {

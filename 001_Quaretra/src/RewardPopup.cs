@@ -1,5 +1,4 @@
 using Ext.Event;
-using Ext.Extensions.Locale;
 using Ext.String;
 using UnityEngine;
 using UnityEngine.UI;

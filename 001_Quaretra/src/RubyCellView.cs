@@ -1,9 +1,5 @@
 using EnhancedUI.EnhancedScroller;
-using Ext.Async.Json;
-using Ext.Coroutining;
-using Ext.Net;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.LocalBuffer;
 using Ext.Unity3D.UI;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using Ext;
-using Ext.Diagnostics.Exceptions;
 using Ext.String;
 using Ext.Unity3D.Cdn;
 using Newtonsoft.Json.Linq;

@@ -1,6 +1,5 @@
 using System;
 using EnhancedUI.EnhancedScroller;
-using Ext.Object;
 using Ext.String;
 using Ext.Unity3D.UI;
 using UnityEngine;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Ext.Event;
 using Newtonsoft.Json.Linq;
 using UnityEngine;

@@ -5,7 +5,7 @@ using Quaretra.Network.Storage;
 using Ext;
 using Ext.Debugging;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using UnityEngine;
 
 

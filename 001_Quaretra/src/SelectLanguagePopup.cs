@@ -1,4 +1,3 @@
-using Ext.Localization.Serialize;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Ext.Async;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Ext.Async.Promises;
 using FancyScrollViewExamples;
 
 namespace Quaretra

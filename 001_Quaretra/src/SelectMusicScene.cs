@@ -6,7 +6,6 @@ namespace Quaretra
     using Ext.Unity3D;
     using Ext.String;
     using Ext.Event;
-    using Ext.Encoding;
     public class SelectMusicScene : Scene
     {
         public static SceneControl.SCENE_TYPE prevSceneId = SceneControl.SCENE_TYPE.Lobby;

@@ -1,4 +1,3 @@
-using Ext.Localization.Serialize;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,4 @@
-using Quaretra.Network.Strings;
 using Quaretra.Network.Model.Entity;
-using Ext.Diagnostics.Exceptions;
 using Ext.Unity3D.Cdn;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

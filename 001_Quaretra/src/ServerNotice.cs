@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Async;
-using Ext.Async.Promises;
 using Ext.Unity3D;
 
 namespace Quaretra

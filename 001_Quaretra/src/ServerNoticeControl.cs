@@ -2,7 +2,6 @@ namespace Quaretra
 {
     using Ext;
     using System.Collections.Generic;
-    using data;
 	using Ext.Debugging;
     using System;
 

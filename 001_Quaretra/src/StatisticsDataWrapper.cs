@@ -3,7 +3,7 @@ using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using Ext;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using UnityEngine;
 
 

@@ -1,4 +1,3 @@
-using Ext.Localization.Serialize;
 using Ext.Unity3D.Cdn;
 using Mina.Wrapper;
 using System;

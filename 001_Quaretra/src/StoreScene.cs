@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using Ext.Event;
-using Ext.HTTP;
-using Ext.Json;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Locale;
-using Ext.Util;
 using UnityEngine;
 using Quaretra.Network;
 using Quaretra.Network.Model.Entity;

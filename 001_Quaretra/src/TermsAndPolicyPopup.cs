@@ -1,8 +1,6 @@
-using Ext.Localization.Serialize;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D;
-using Mina.Core;
 using Mina.Wrapper;
 
 namespace Quaretra

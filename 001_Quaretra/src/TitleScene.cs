@@ -6,7 +6,6 @@ namespace Quaretra
     using Mina;
     using Mina.Wrapper;
     using Quaretra.Network.Model.Entity;
-    using Quaretra.Network.Request;
     using UnityEngine;
 
 

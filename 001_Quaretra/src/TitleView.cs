@@ -3,9 +3,7 @@ using UnityEngine.UI;
 
 using Ext;
 using Ext.Async;
-using Ext.Log;
 using Ext.String;
-using Ext.Unity.View;
 using Ext.Unity3D;
 
 namespace Quaretra

@@ -1,8 +1,7 @@
 using Ext.Async;
-using Ext.Network;
 using Ext.String;
 using Ext.Unity3D;
-using Ext.Unity3D.Cdn.WWWFile;
+using static Ext.Unity3D.Cdn.WWWFile;
 using Ext.Unity3D.UI;
 using System;
 using System.Collections;

@@ -2,10 +2,7 @@ using Ext.Unity3D;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Ext.Unity3D.Cdn;
-using Ext.Unity3D.Resource;
 using NamecardDataMasterWrapper = MasterData.NamecardDataMaster.Wrapper;
-using Ext.Unity3D.Fx.Tween;
-using DG.Tweening;
 namespace Quaretra
 {
     /// <summary>

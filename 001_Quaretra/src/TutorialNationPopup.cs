@@ -1,7 +1,5 @@
 using Ext.Unity3D.Cdn;
 using NationDataMasterWrapper = MasterData.NationDataMaster.Wrapper;
-using Ext.Unity3D.Fx.Tween;
-using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

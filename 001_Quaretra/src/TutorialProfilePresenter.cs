@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Command;
 using Ext.Unity3D;
 using Mina.Wrapper;

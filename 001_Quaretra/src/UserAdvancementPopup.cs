@@ -1,13 +1,8 @@
-using LitJson;
 using System.Collections.Generic;
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
 using Mina;
-using Mina.Const;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;

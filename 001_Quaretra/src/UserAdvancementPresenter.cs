@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Ext.Net;
-using Ext.Unity.NGUI;
 using UnityEngine;
 
 namespace Quaretra

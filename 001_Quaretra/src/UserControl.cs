@@ -1,13 +1,13 @@
 namespace Quaretra
 {
-    using Quaretra.Network.Client;
+    using static Quaretra.Network.Client;
     using Quaretra.Network.Command;
     using Quaretra.Network.Model.Entity;
     using Quaretra.Network.Storage;
     using Ext;
     using Ext.Debugging;
     using Ext.Event;
-    using Ext.Unity3D.Cdn.WWWFile;
+    using static Ext.Unity3D.Cdn.WWWFile;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

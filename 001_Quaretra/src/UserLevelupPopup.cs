@@ -1,6 +1,3 @@
-using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
@@ -8,8 +5,6 @@ using Mina;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D.Cdn;
-using LitJson;
-using Mina.Const;
 
 using UnityEngine.Sprites;
 using UnityEngine.EventSystems;

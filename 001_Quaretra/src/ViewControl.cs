@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Quaretra.Network;
-using Quaretra.Network.Client;
+using static Quaretra.Network.Client;
 using Quaretra.Network.Model.Entity;
-using Quaretra.Webview;
 using Ext.Debugging;
 using Ext.Event;
 using Ext.String;

@@ -4,9 +4,8 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using Client;
+using static Quaretra.Network.Client;
 
-using Quaretra.Network.Model.Type;
 using Quaretra.Network.Model.Entity;
 
 namespace Quaretra.Network.Command

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 using Quaretra.Network.Model.Entity;
 
-using Client;
+using static Quaretra.Network.Client;
 
 namespace Quaretra.Network.Command
 {

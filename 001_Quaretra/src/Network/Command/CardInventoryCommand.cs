@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using Client;
+using static Quaretra.Network.Client;
 
 using Quaretra.Network.Model.Entity;
 

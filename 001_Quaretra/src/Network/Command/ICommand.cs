@@ -6,7 +6,6 @@ using Quaretra.Network.Command;
 using Quaretra.Network.Model.Entity;
 using Quaretra.Network.Cipher;
 
-using Ext.Log;
 using Ext.Unity3D;
 
 using Newtonsoft.Json.Linq;

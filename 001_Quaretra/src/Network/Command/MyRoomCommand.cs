@@ -1,4 +1,4 @@
-using Client;
+using static Quaretra.Network.Client;
 using UnityEngine;
 using System; 
 using System.Collections.Generic;

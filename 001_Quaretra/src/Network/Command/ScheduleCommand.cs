@@ -1,4 +1,4 @@
-using Client;
+using static Quaretra.Network.Client;
 using System;
 using Quaretra.Network.Model.Entity;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using Quaretra.Network.Entity;
 
 namespace Quaretra.Network.Model.Entity
 {

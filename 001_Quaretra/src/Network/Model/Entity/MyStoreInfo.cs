@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Quaretra.Network.Strings;
-using Ext.Diagnostics.Exceptions;
-using Ext.Unity3D.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

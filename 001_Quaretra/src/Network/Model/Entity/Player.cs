@@ -1,4 +1,3 @@
-using Quaretra.Network.Entity;
 using Newtonsoft.Json;
 
 namespace Quaretra.Network.Model.Entity

@@ -1,4 +1,3 @@
-using Quaretra.Network.Entity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
