@@ -120,7 +120,7 @@ namespace Quaretra
 			{
 				// The scroller recycles cell views, so name, indices and data are reassigned on
 				// every request.
-				cellView.name = dataIndex.ToString();
+				cellView.gameObject.name = dataIndex.ToString();
 				
 				cellView.dataIndex = dataIndex;
 				cellView.cellIndex = cellIndex;

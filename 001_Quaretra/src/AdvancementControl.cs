@@ -85,7 +85,7 @@ namespace Quaretra
         {
             if (canAdvancement)
             {
-                LoadingIndicator.Active(LoadingIcons.DEFAULT);
+                LoadingIndicator.Active();
                 GetAdvancement(responseCode =>
                 {
                     LoadingIndicator.Complete();

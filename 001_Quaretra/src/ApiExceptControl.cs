@@ -94,7 +94,7 @@ namespace Quaretra
 						else
 						{
 							// 공지 웹을 연다.
-							ViewControl.OpenWebBrowser(NetworkControl.NoticeAddress, WebView.WebViewType.Basic, canClose: true, callback: () =>
+							ViewControl.OpenWebBrowser(NetworkControl.NoticeAddress, WebView.WebViewType.Basic, onHide: () =>
 							{
 								// The notice page closing ends the app rather than restarting it.
 								SystemControl.Quit();

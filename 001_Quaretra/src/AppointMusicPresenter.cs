@@ -161,7 +161,7 @@ namespace Quaretra
             while(cardMapIt.MoveNext()) {
                 var card = cardMapIt.Current.Value;
                 // Keeps the General cards from this album that belong to the appointed theme.
-                if(card.AlbumCode==album.Data.Code && card.Type==CardDataWrapper.Type.General && card.ThemeCode==LeagueWeeklyControl.AppointThemeID) {
+                if(card.AlbumCode==album.Data.Code && card.Type==CardType.Normal && card.ThemeCode==LeagueWeeklyControl.AppointThemeID) {
                     cardDatas.Add(card);
                 }
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static ItemData;
 
 namespace Quaretra {
     /// <summary>

@@ -223,7 +223,7 @@ namespace Quaretra {
       return false;
     }
 
-    public void Preload(string key, bool isLarge) {
+    public void Preload(string key, bool isLarge = false) {
       if(isLarge) {
         PreloadControl.AddDownloadPath(key, Data.LargeImagePath);
 

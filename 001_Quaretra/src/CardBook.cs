@@ -300,7 +300,7 @@ namespace Quaretra
         /// Album large images are always queued; themes and artists below only when
         /// isContainChildren is set.
         /// </summary>
-        public void Preload(string key, bool isContainChildren)
+        public void Preload(string key, bool isContainChildren = false)
         {
             for (int i = 0; i < ChartList.Count; i++)
             {

@@ -264,7 +264,7 @@ namespace Quaretra
                 get
                 {
                     // Any language other than Korean uses the US image.
-                    if (LocaleControl.LanguageBuiltInType == LanguageBuiltIn.KOR)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productImagePathKR == null)
                         {
@@ -292,7 +292,7 @@ namespace Quaretra
             {
                 get
                 {
-                    if (LocaleControl.LanguageBuiltInType == LanguageBuiltIn.KOR)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productSmallImagePathKR == null)
                         {

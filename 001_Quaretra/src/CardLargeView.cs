@@ -138,7 +138,7 @@ namespace Quaretra
         /// <param name="level"></param>
         /// <param name="grade"></param>
         /// <param name="isCover"></param>
-        public override void SetLevel(int level, CardGrade grade, bool isCover)
+        public override void SetLevel(int level, CardGrade grade, bool isCover = false)
         {
             // base.SetLevel must run first, because the max-level position below reads the width
             // of the level number that it has just set.

@@ -2,8 +2,6 @@ namespace Quaretra
 {
 	using System.Collections.Generic;
 	
-	using CardLargeView = SmallMediumLargeSplit.CardLargeView;
-	using CardAbilityView = CardControlView.CardAbilityView;
 	
 	public class CardLevelupPresenter : IPresenter
 	{

@@ -42,7 +42,7 @@ namespace Quaretra
 		{
             SoundFx.Play(AssetPathControl.SOUND_BUTTON_NORMAL);
 
-            PresenterFactory.Type type = PresenterFactory.Type.NORMAL_POPUP;
+            PresenterFactory.Type type = PresenterFactory.Type.AD;
             ADPresenter.Param args = new ADPresenter.Param();
             args.type = ADType.CARDPACK1;
 

@@ -302,7 +302,7 @@ namespace Quaretra
                 get
                 {
                     // Any language other than Korean uses the US image.
-                    if (LocaleControl.LanguageBuiltInType == LanguageBuiltIn.KOR)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productImagePathKR == null)
                         {

@@ -1,9 +1,5 @@
 namespace Quaretra
 {
-	using CardLargeView = SmallMediumLargeSplit.CardLargeView;
-	using CardItemView = SmallMediumLargeSplit.CardItemView;
-	using CardGradeView = CardControlView.CardGradeView;
-	using CardAbilityView = CardControlView.CardAbilityView;
 	
 	public class CardUpgradePresenter : IPresenter
 	{

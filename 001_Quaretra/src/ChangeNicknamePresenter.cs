@@ -17,16 +17,16 @@ namespace Quaretra
 		/// </summary>
 		protected override void OnOpen()
 		{
-			Param param = Cast<Param>(this.paramBuffer);
+			Param param = (Param)this.paramBuffer;
 			InputPopup.Param option = new InputPopup.Param();
-			option.title = LocaleControl.GetString(6040, LocaleControl.LocaleType.Title);
+			option.title = LocaleControl.GetString(6040, LocaleType.Title);
 			option.messages = new string[]{
-				LocaleControl.GetString(6040, LocaleControl.LocaleType.Message),
+				LocaleControl.GetString(6040, LocaleType.Message),
 				Quaretra.UserControl.IsFirstChangeNickname ? LocaleControl.GetString(20403908) : string.Empty,
 				Quaretra.UserControl.IsFirstChangeNickname ? LocaleControl.GetString(20403909) : string.Empty,
 			};
-			option.btnOkText = LocaleControl.GetString(6040, LocaleControl.LocaleType.Button, 0);
-			option.btnCancelText = LocaleControl.GetString(6040, LocaleControl.LocaleType.Button, 1);
+			option.btnOkText = LocaleControl.GetString(6040, LocaleType.Button, 0);
+			option.btnCancelText = LocaleControl.GetString(6040, LocaleType.Button, 1);
 			option.isAutoDisableIfEmpty = true;
 			int minLength = LoginControl.NicknameMinLength;
 			int maxLength = LoginControl.NicknameMaxLength;
@@ -42,12 +42,12 @@ namespace Quaretra
 				{
 					isValid = false;
 					if(string.IsNullOrEmpty(str)) { 
-						popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message));
+						popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message));
 					}
-					else if(!StringExtension.IsValidLength(str, minLength, maxLength)) popup.MessageString = string.Format("<color=#E03131FF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message, 1));
-					else if(str.Contains(" ")) popup.MessageString = string.Format("<color=#E03131FF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message, 2));
+					else if(!StringExtension.IsValidLength(str, minLength, maxLength)) popup.MessageString = string.Format("<color=#E03131FF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message, 1));
+					else if(str.Contains(" ")) popup.MessageString = string.Format("<color=#E03131FF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message, 2));
 					else {
-						popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message));
+						popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message));
 						isValid = false == string.IsNullOrEmpty(str);
 						// Filtering runs only after the raw text passed the checks, so the length
 						// and space rules apply to what the player typed, not to the filtered
@@ -91,7 +91,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch (responseCode)
 				{
-					case (int)NetworkControl.RESPONSE_CODE.SUCCEED:
+					case (int)ResponseCode.OK:
 						OpenConfirmPopup(popup, popup.InputString, isSucceed => 
 						{ 
 							if(isSucceed) { 
@@ -101,13 +101,13 @@ namespace Quaretra
 							{
 								popup.Show();
 								popup.InputString = string.Empty;
-								popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message));
+								popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message));
 							}
 						});
 						break;
 
 
-					case (int)NetworkControl.RESPONSE_CODE.FAIL_NEED_MORE_ZEN:
+					case (int)ResponseCode.NOT_ENOUGH_DIAMOND:
 						ViewControl.OpenNotice1BtnPopup(13, () => 
 						{
 							// Clearing the result before showing the popup again keeps a rejected
@@ -115,23 +115,23 @@ namespace Quaretra
 							popup.GetResult().Clear();
 							popup.Show();
 							popup.InputString = string.Empty;
-							popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message));
+							popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message));
 						});
 						break;
 
-					case (int)NetworkControl.RESPONSE_CODE.NICKNAME_IS_EXISTED:
-					case (int)NetworkControl.RESPONSE_CODE.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
+					case (int)ResponseCode.DUPLICATE_NICKNAME:
+					case (int)ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
 						ViewControl.OpenNotice1BtnPopup(14, () => 
 						{
 							popup.GetResult().Clear();
 							popup.Show();
 							popup.InputString = string.Empty;
-							popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleControl.LocaleType.Message));
+							popup.MessageString = string.Format("<color=#ADB5BDFF>{0}</color>", LocaleControl.GetString(6040, LocaleType.Message));
 						});
 						break;
 
 					default:
-						ApiExceptControl.Except(fallback: null);
+						ApiExceptControl.Except(customCallback: null);
 						break;
 				}
 			});
@@ -145,22 +145,22 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch (responseCode)
 				{
-					case (int)NetworkControl.RESPONSE_CODE.SUCCEED:
+					case (int)ResponseCode.OK:
 						// resultBuffer is what completeCallback receives when the input popup
 						// finishes, so it is set before the callback triggers popup.Ok.
 						this.resultBuffer.isOk = true;
 						if (null != callback) callback(true);
 						break;
 
-					case (int)NetworkControl.RESPONSE_CODE.FAIL_NEED_MORE_ZEN:
+					case (int)ResponseCode.NOT_ENOUGH_DIAMOND:
 						ViewControl.OpenNotice1BtnPopup(13, () =>
 						{
 							if (null != callback) callback(false);
 						});
 						break;
 
-					case (int)NetworkControl.RESPONSE_CODE.NICKNAME_IS_EXISTED:
-					case (int)NetworkControl.RESPONSE_CODE.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
+					case (int)ResponseCode.DUPLICATE_NICKNAME:
+					case (int)ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
 						ViewControl.OpenNotice1BtnPopup(14, () =>
 						{
 							if (null != callback) callback(false);
@@ -168,7 +168,7 @@ namespace Quaretra
 						break;
 
 					default:
-						ApiExceptControl.Except(fallback: null);
+						ApiExceptControl.Except(customCallback: null);
 						break;
 				}
 			});
@@ -180,14 +180,14 @@ namespace Quaretra
 			// is shown. Example: NicknameChanger 0 and cost 1500 give the label "1,500".
 			int price = Quaretra.UserControl.NicknameChanger <= 0 ? Quaretra.UserControl.NicknameChangeDiamondCost : 0;
 			MessagePopup.Param option = new MessagePopup.Param();
-			option.title = LocaleControl.GetString(6041, LocaleControl.LocaleType.Title);
+			option.title = LocaleControl.GetString(6041, LocaleType.Title);
 			option.messages = new string[]{ 
-				LocaleControl.GetString(6041, LocaleControl.LocaleType.Message),
+				LocaleControl.GetString(6041, LocaleType.Message),
 				name,
 				Quaretra.UserControl.IsFirstChangeNickname ? "0" : StringExtension.ToCommaSeparatedStringI(price, 3),
 			};
-			option.btnOkText = LocaleControl.GetString(6041, LocaleControl.LocaleType.Button, 0);
-			option.btnCancelText = LocaleControl.GetString(6041, LocaleControl.LocaleType.Button, 1);
+			option.btnOkText = LocaleControl.GetString(6041, LocaleType.Button, 0);
+			option.btnCancelText = LocaleControl.GetString(6041, LocaleType.Button, 1);
 
 			Popup.Open("Popup_Change_Nickname_Confirm", option, (popup, btn) => 
 			{ 

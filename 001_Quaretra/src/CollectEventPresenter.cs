@@ -405,7 +405,7 @@ namespace Quaretra
 				{
 					case 1000:
 						var param = new CollectEventOpenPopup.Param();
-						param.boxType = boxType == BoxType.General ? CollectEventOpenPopup.BoxType.General : CollectEventOpenPopup.BoxType.Premium;
+						param.boxType = boxType == BoxType.General ? CollectEventOpenPopup.BoxType.Normal : CollectEventOpenPopup.BoxType.Premium;
 						param.touchText = LocaleControl.GetString(20403304);
 						Popup.Open("Popup_CollectEvent_Open", param, (pop, btn) =>
 						{

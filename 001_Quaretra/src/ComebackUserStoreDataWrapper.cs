@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 using static Ext.Unity3D.Cdn.WWWFile;
@@ -60,7 +59,7 @@ namespace Quaretra
                 {
                     // Korean uses the KR image and every other language falls back to the US one;
                     // each is cached separately after first use.
-                    if (LocaleControl.LanguageBuiltInType == SystemLanguage.Korean)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productImagePathKR == null)
                         {

@@ -136,7 +136,7 @@ namespace Quaretra
                     StoreControl.BuyComebackUser(target, (result, responseCode, provideList, events, transactionId, skuDetail, purchaseData, dataSignature) =>
                     {
                         LoadingIndicator.Complete();
-                        if (result == StoreControl.IAP_RESULT.SUCCESS)
+                        if (result == StoreControl.IAP_RESULT.Ok)
                         {
                             TrackingControl.TrackEvent("03_store", "08_comebackUserStore", null, null, target.AnalyticsData + "_Buy", 1);
                             TrackingControl.TrackPurchase(
@@ -212,7 +212,7 @@ namespace Quaretra
                 provideList,
                 () => {
 
-                    if (result == StoreControl.IAP_RESULT.SUCCESS)
+                    if (result == StoreControl.IAP_RESULT.Ok)
                     {
                         ViewControl.OpenNotice1BtnPopup(6000, () =>
                         {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 using Quaretra.Network;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
@@ -135,7 +134,7 @@ namespace Quaretra
             {
                 get
                 {
-                    if (LocaleControl.LanguageBuiltInType == SystemLanguage.Korean)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productImagePathKR == null)
                         {

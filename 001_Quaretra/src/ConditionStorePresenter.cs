@@ -223,7 +223,7 @@ namespace Quaretra
                     StoreControl.BuySpecial(target, (result, responseCode, provideList, events, transactionId, skuDetail, purchaseData, dataSignature) =>
                     {
                         LoadingIndicator.Complete();
-                        if (result == StoreControl.IAP_RESULT.SUCCESS)
+                        if (result == StoreControl.IAP_RESULT.Ok)
                         {
                             TrackingBusinessControl.SendProvideList(provideList, "Event", "PopupStore", target.AnalyticsData);
                             TrackingControl.TrackEvent("03_store", "07_popupStore", null, null, target.AnalyticsData + "_Buy", 1);
@@ -310,7 +310,7 @@ namespace Quaretra
                 provideList, 
                 () => { 
                     
-                    if (result == StoreControl.IAP_RESULT.SUCCESS)
+                    if (result == StoreControl.IAP_RESULT.Ok)
                     {
                         ViewControl.OpenNotice1BtnPopup(6000, () =>
                         {

@@ -3,7 +3,6 @@ using System;
 using Mina.Wrapper;
 using Quaretra.Network.Model.Entity;
 using UnityEngine;
-using Facebook.Unity;
 
 
 namespace Quaretra
@@ -80,13 +79,13 @@ namespace Quaretra
                             switch (responseCode)
                             {
                                 // 유저 확인 됨
-                                case (int)ErrorCode2.SUCCESS:
+                                case (int)ResponseCode.OK:
                                     LoginControl.SetupAccount(authInfo.provider, authInfo.userID, authInfo.localPassword);
                                     loginPopup.Close();
                                     Close(true);
                                     break;
                                 // 유저 없음
-                                case (int)ErrorCode2.DATA_NOT_FOUND:
+                                case (int)ResponseCode.NOT_CONNECT_PLATFORM:
                                     loginPopup.Hide();
                                     RequestCreateUser(loginPopup);
                                     break;
@@ -137,13 +136,13 @@ namespace Quaretra
                 LoadingIndicator.Complete();
                 switch (result)
                 {
-                    case (int)ErrorCode2.SUCCESS:
+                    case (int)ResponseCode.OK:
                         {
                             if (callback != null)
                                 callback(true);
                         }
                         break;
-                    case (int)ErrorCode2.ALREADY_REGISTERED_USER:// 이미 등록된 유저
+                    case (int)ResponseCode.ALREADY_USED_AUTH_INFO:// 이미 등록된 유저
                         {
                             ViewControl.OpenNotice1BtnPopup(13, () =>
                             {
@@ -152,8 +151,8 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ErrorCode2.GUEST_ALREADY_EXIST:
-                    case (int)ErrorCode2.REQUIRE_SKIP_RECOVERY:
+                    case (int)ResponseCode.GUEST_ALREADY_EXIST:
+                    case (int)ResponseCode.REQUIRE_SKIP_RECOVERY:
                         {
                             ViewControl.OpenNotice1BtnPopup(14, () =>
                             {
@@ -162,7 +161,7 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ErrorCode2.EXIST_NICKNAME:
+                    case (int)ResponseCode.DUPLICATE_NICKNAME:
                         {
                             ViewControl.OpenNotice1BtnPopup(15, () =>
                             {
@@ -171,7 +170,7 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ErrorCode2.UNKNOWN:
+                    case (int)ResponseCode.EXCEPT:
                     default:
                         {
                             ViewControl.OpenNotice1BtnPopup(16, () =>

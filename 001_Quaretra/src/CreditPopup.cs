@@ -78,7 +78,7 @@ namespace Quaretra
                     if (SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic)
                     {
                         var scene = (SelectMusicScene)SceneControl.SceneInstance;
-                        if (scene.State != default(SelectMusicScene.STATE))
+                        if (scene.State != (int)default(SelectMusicScene.StateType))
                         {
                             scene.PlayPreview();
                         }

@@ -6,7 +6,6 @@ using Ext.Unity3D.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Quaretra.Network.Model.Asset;
 using Quaretra.Network.Storage;
 
@@ -54,7 +53,7 @@ namespace Quaretra
             {
                 get
                 {
-                    if (LocaleControl.LanguageBuiltInType == SystemLanguage.Korean)
+                    if (LocaleControl.LanguageBuiltInType == Language.Korean)
                     {
                         if (productImagePathKR == null)
                         {

@@ -1,6 +1,5 @@
 namespace Quaretra {
 using UnityEngine;
-using Firebase.Messaging;
 
 public class FCM
 {

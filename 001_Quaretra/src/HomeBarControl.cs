@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Quaretra.Network.Client;
 using Quaretra.Network.Model.Entity;
-using Google.Impl;
 
 public static class HomeBarControl
 {

@@ -90,9 +90,9 @@ namespace Quaretra
 
             isShortageHeadphone = false;
 
-            MainView.AddEvent((int)IngameView.EVENT.StageClear, (_, __) => SetStateStageClear());
+            MainView.AddEvent((int)IngameView.EVENT.Clear, (_, __) => SetStateStageClear());
             MainView.AddEvent((int)IngameView.EVENT.Leave, (_, __) => SetStateLeave());
-            MainView.AddEvent((int)IngameView.EVENT.GameOver, (_, __) =>
+            MainView.AddEvent((int)IngameView.EVENT.Gameover, (_, __) =>
             {
                 // Rotation is unlocked before the game over popup appears, so the popup is not
                 // held to the play orientation.
@@ -108,8 +108,8 @@ namespace Quaretra
             });
             MainView.AddEvent((int)IngameView.EVENT.Retry, (_, __) => SetStateRetry());
             MainView.AddEvent((int)IngameView.EVENT.SelectMusic, (_, __) => SetStateSelectMusic());
-            MainView.AddEvent((int)IngameView.EVENT.TutorialNext, (_, __) => IngameView.IsTutorialNext = true);
-            MainView.AddEvent((int)IngameView.EVENT.TutorialAutoSync, (_, __) =>
+            MainView.AddEvent((int)IngameView.EVENT.DeprecatedInterface_SendLeague, (_, __) => IngameView.IsTutorialNext = true);
+            MainView.AddEvent((int)IngameView.EVENT.DeprecatedInterface_ClearTutorial, (_, __) =>
             {
                 // At or before the AutoSync tutorial step, the step is reported first and the
                 // scene returns to the title. Past that step it goes straight to the lobby.

@@ -394,7 +394,7 @@ namespace Quaretra
 					}
 				}
                 // 최고점수 앨범 정보
-			    if (statisticsList[i].Type == StatisticsType.HighestScore)
+			    if (statisticsList[i].Type == StatisticsType.BestScore)
 			    {
                     if (statisticsList[i].AlbumPath != null)
                     {

@@ -36,10 +36,10 @@ namespace Quaretra
 					switch (responseCode)
 					{
 						// Unhandled response codes leave the presenter open with no popup.
-						case (int) AsynchronousResponseCode.SUCCEEDED:
+						case (int) ResponseCode.OK:
 							OpenRankingPopup(reward);
 							break;
-						case (int) ResponseCode.ERROR_LEAGUE_WEEKLY_NOT_REWARD_TIMING:
+						case (int) ResponseCode.NOT_REWARD_TIMING:
 							// Each error path ends in a rank refresh so league data matches the
 							// server after the failed claim.
 							OpenNotReardTimingPopup(() =>
@@ -47,11 +47,11 @@ namespace Quaretra
 								RequestLeagueGetRank();
 							});
 							break;
-						case (int) ResponseCode.ERROR_LEAGUE_WEEKLY_DO_NOT_EXIST_REWARD:
+						case (int) ResponseCode.REWARD_TIME_OVER:
 							// 재요청
 							RequestLeagueGetRank();
 							break;
-						case (int) ResponseCode.ERROR_LEAGUE_WEEKLY_ALREADY_RECEIVE_REWARD:
+						case (int) ResponseCode.ALREADY_RECEIVE_REWARD:
 							OpenAlreadyReceiveRewardPopup(() =>
 							{
 								RequestLeagueGetRank();
@@ -144,8 +144,8 @@ namespace Quaretra
 					// A lower class value is treated as the higher league, so moving to a larger
 					// value is demotion.
 					param.result = reward.LeagueClass < reward.UpdateClass
-						? LeagueWeeklyResultPopup.LeagueResult.Demotion
-						: LeagueWeeklyResultPopup.LeagueResult.Promotion;
+						? LeagueWeeklyResultPopup.LeagueResult.Degrade
+						: LeagueWeeklyResultPopup.LeagueResult.Promote;
 	
 					param.currentLeagueParam = GetLeagueViewParam(reward.LeagueClass);
 					param.updateLeagueParam = GetLeagueViewParam(reward.UpdateClass);
@@ -192,7 +192,7 @@ namespace Quaretra
 				// 성공시 리그주간 내부의 체크 플래그가 true가 됨
 				switch (responseCode)
 				{
-					case (int)AsynchronousResponseCode.SUCCEEDED:
+					case (int)ResponseCode.OK:
 						// The presenter closes only on success; a failed request leaves it open.
 						Close(true);
 						break;

@@ -54,6 +54,28 @@ namespace Quaretra
 
 		public const int SCREEN_LOCK = 7773;
 
+		/// <summary>
+		/// Codes for Active shared by the collect-event and comeback-attendance presenters; HIDE
+		/// shows no code.
+		/// </summary>
+		public static class STYLE
+		{
+			public const int HIDE = 0;
+			public const int GET = 28;
+			public const int POPUP_WAIT = 29;
+			public const int PURCHARSE = 30;
+		}
+
+		/// <summary>
+		/// Codes for Active used by the nickname change.
+		/// </summary>
+		public static class TYPE
+		{
+			public const int ValidNickname = 26;
+			public const int RequestChangeNickname = 27;
+			public const int MoveStoreScene = 2019;
+		}
+
 		private void Awake()
 		{
 			instance = this;

@@ -19,6 +19,7 @@ namespace Quaretra
 		/// Declared last with value 6, so it is the highest type defined here.
 		/// </summary>
 		ERRORMESSAGE = 6,			//결제 에러 메세지
+		BIRTHDAY = 7,
 	}
 
 	/// <summary>

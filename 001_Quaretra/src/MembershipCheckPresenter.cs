@@ -71,7 +71,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 
 				// On any failure the callback never runs and the presenter stays open.
-				if (responseCode == (int)Quaretra.Network.AsynchronousResponseCode.SUCCEEDED)
+				if (responseCode == (int)ResponseCode.OK)
 				{
 					TrackingControl.TrackEvent("02_information", "06_membership", 1);
 					TrackingControl.TrackEvent(string.Empty, string.Empty, 1);

@@ -65,9 +65,9 @@ namespace Quaretra
             MileagePresenter.Param param = (MileagePresenter.Param)paramBuffer;
 
             MileagePopup.Param popupParam = new MileagePopup.Param();
-            popupParam.title = LocaleControl.GetString(6117, Mina.Wrapper.LocaleType.Title);
-            popupParam.message = LocaleControl.GetString(6117, Mina.Wrapper.LocaleType.Message);
-            popupParam.btnOkText = LocaleControl.GetString(6117, Mina.Wrapper.LocaleType.Button);
+            popupParam.title = LocaleControl.GetString(6117, LocaleType.Title);
+            popupParam.message = LocaleControl.GetString(6117, LocaleType.Message);
+            popupParam.btnOkText = LocaleControl.GetString(6117, LocaleType.Button);
             popupParam.weeklyTitle = LocaleControl.GetString(20403912);
             popupParam.weeklyValue = UserControl.WeeklyMileage.ToCommaSeparatedStringL();
             popupParam.totalTitle = LocaleControl.GetString(20403913);

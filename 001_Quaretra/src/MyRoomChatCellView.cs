@@ -34,7 +34,7 @@ namespace Quaretra
 		/// </summary>
 		public float SetData(ChatType speechType, string speechString)
 		{
-			if (speechType == ChatType.NORMAL)
+			if (speechType == ChatType.Notice)
 			{
 				notice.gameObject.SetActive (true);
 				speechBubble.gameObject.SetActive (false);

@@ -41,7 +41,7 @@ namespace Quaretra
         protected override void OnOpen()
         {
             // The top view capability is declared here and the top view is activated in OnLayout.
-            this.Capabilities.Add("topView");
+            this.Capabilities.Add("topView", null);
             BgmPlayer.PlaySingle(AssetPathControl.BGM_MY_ROOM);
 
             this.sceneView = (this.SceneViewComponent as MyRoomView);

@@ -84,7 +84,7 @@ namespace Quaretra
             var store = MyStoreControl.StoreData[itemIndex];
             MyStoreControl.SelectItem = new MyStoreControl.Data(store.item, store.data, itemIndex);
 
-            PresenterFactory.Type type = PresenterFactory.Type.PRESENTER_MY_STORE_DETAIL;
+            PresenterFactory.Type type = PresenterFactory.Type.MyStoreDetail;
             MyStoreDetailPresenter.Param param = new MyStoreDetailPresenter.Param ();
             param.itemIndex = itemIndex;
             PresenterFactory.Open (type, param, delegate(IPresenter.Result result)

@@ -340,7 +340,7 @@ namespace Quaretra
                     if (LoadingIndicator.IsActive) LoadingIndicator.Complete();
                     switch (responseCode)
                     {
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                        case ResponseCode.OK:
 
                             // new  끄기 처리
                             IsNewMark = true;
@@ -349,12 +349,12 @@ namespace Quaretra
                                 RefreshAction();
                             break;
 
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_MYSTORE_IS_NOT_RUNNING:
+                        case ResponseCode.RENEW_IMPOSSIBLE:
                             // OpenPopup
                             ViewControl.OpenNotice1BtnPopup(6204, null);
                             break;
 
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_EVENTREWARD_CLOSED:  // 마이 스토어 닫힘.
+                        case ResponseCode.RENEW_TERM_PASS:  // 마이 스토어 닫힘.
                             ViewControl.OpenNotice1BtnPopup(6209, null);
                             break;
 
@@ -367,7 +367,7 @@ namespace Quaretra
                             });
                             break;
 
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_DIAMOND:
+                        case ResponseCode.NOT_ENOUGH_DIAMOND:
                             ViewControl.OpenShortageDiamondPopup((bool isOk) =>
                             {
                                 if (isOk)
@@ -384,7 +384,7 @@ namespace Quaretra
                             });
                             break;
 
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RHYTHM_POINT:
+                        case ResponseCode.NOT_ENOUGH_RHYTHM_POINT:
                             ViewControl.OpenShortageRhythmPointPopup((bool isOk) =>
                             {
                                 if (isOk)
@@ -401,7 +401,7 @@ namespace Quaretra
                             });
                             break;
 
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RSBY:
+                        case ResponseCode.NOT_ENOUGH_RUBY:
                             ViewControl.OpenShortageRubyPopup((bool isOk) =>
                             {
                             });
@@ -417,12 +417,12 @@ namespace Quaretra
                     // 응답이 정상일 경우
                     switch (responseCode)
                     {
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                        case ResponseCode.OK:
 
                             if (RefreshAction != null)
                                 RefreshAction();
                             break;
-                        case Quaretra.ErrorCodeControl.ResponseCode.RC_EVENTREWARD_CLOSED:  // 마이 스토어 닫힘.
+                        case ResponseCode.RENEW_TERM_PASS:  // 마이 스토어 닫힘.
                             ViewControl.OpenNotice1BtnPopup(6209, () => {
                                 // After the closed-store notice is dismissed, listeners are told
                                 // to refresh the shop.
@@ -467,7 +467,7 @@ namespace Quaretra
                 if (UserControl.Diamond < price)
                 {
                     if (callback != null)
-                        callback(Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_DIAMOND);
+                        callback(ResponseCode.NOT_ENOUGH_DIAMOND);
                     return;
                 }
             }
@@ -476,7 +476,7 @@ namespace Quaretra
                 if (UserControl.RhythmPoint < price)
                 {
                     if (callback != null)
-                        callback(Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RHYTHM_POINT);
+                        callback(ResponseCode.NOT_ENOUGH_RHYTHM_POINT);
                     return;
                 }
             }
@@ -485,13 +485,13 @@ namespace Quaretra
                 if (UserControl.Ruby < price)
                 {
                     if (callback != null)
-                        callback(Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RSBY);
+                        callback(ResponseCode.NOT_ENOUGH_RUBY);
                     return;
                 }
             }
             // 클리어
             if (callback != null)
-                callback(Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS);
+                callback(ResponseCode.OK);
         }
 
         #endregion
@@ -505,7 +505,7 @@ namespace Quaretra
             {
                 switch (handle.code)
                 {
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                    case ResponseCode.OK:
                         // Balances are deducted locally only after the server confirms.
                         // FreeDiamond is caught by the first branch, so it never reaches the
                         // rhythm-point branch.
@@ -538,17 +538,17 @@ namespace Quaretra
                             });
                         break;
 
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_DIAMOND:
+                    case ResponseCode.NOT_ENOUGH_DIAMOND:
                         if (callback != null)
-                            callback(Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_DIAMOND, null);
+                            callback(ResponseCode.NOT_ENOUGH_DIAMOND, null);
                         break;
                     case -6002:
                         if (callback != null)
                             callback(-6002, null);
                         break;
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RSBY:
+                    case ResponseCode.NOT_ENOUGH_RUBY:
                         if (callback != null)
-                            callback(Quaretra.ErrorCodeControl.ResponseCode.RC_RECHARGE_ERROR_NOT_ENOUGH_RSBY, null);
+                            callback(ResponseCode.NOT_ENOUGH_RUBY, null);
                         break;
                     default:
                         if (callback != null)
@@ -569,11 +569,11 @@ namespace Quaretra
             {
                 switch (handle.code)
                 {
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                    case ResponseCode.OK:
                         // 데이터
                         SetData(data, false);
                         if (callback != null)
-                            callback(Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS);
+                            callback(ResponseCode.OK);
                         break;
                     default:
                         if (callback != null)
@@ -593,13 +593,13 @@ namespace Quaretra
             {
                 switch (handle.code)
                 {
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                    case ResponseCode.OK:
                         // 다시뽑기
                         RenewValue++;
                         // 데이터
                         SetData(data, true);
                         if (callback != null)
-                            callback(Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS);
+                            callback(ResponseCode.OK);
                         break;
                     default:
                         if (callback != null)

@@ -8,7 +8,6 @@ using Quaretra.Network.Model.Asset;
 using Ext;
 using Ext.Collection.AntiGC;
 
-using Debug = Ext.Debug;
 
 namespace Quaretra {
 	/// <summary>

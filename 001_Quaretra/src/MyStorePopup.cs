@@ -20,8 +20,8 @@ namespace Quaretra
     {
         public class Param : MessagePopup.Param
         {
-            public Cdn.WWWFile.DownloadPath backgroundPath;
-            public Cdn.WWWFile.DownloadPath iconPath;
+            public WWWFile.DownloadPath backgroundPath;
+            public WWWFile.DownloadPath iconPath;
             public string valueText;
             public string freeRenewText;
             public string allRenewText;
@@ -227,7 +227,7 @@ namespace Quaretra
                     // queued as well.
                     if(MyStoreControl.StoreData[step].data.cardID != null)
                     {
-                            var card = CardDataWrapper.GetData((int)MyStoreControl.StoreData[step].data.cardID);
+                            var card = CardDataWrapper.GetData((short)MyStoreControl.StoreData[step].data.cardID);
                             PreloadControl.AddDownloadPath("MyShopList", card.LargeImagePath);
                             if(card.PrismData != null)
                             {
@@ -327,7 +327,7 @@ namespace Quaretra
 
             if (MyStoreControl.StoreData[param.index].data.cardID != null)
             {
-                var card = CardDataWrapper.GetData((int)MyStoreControl.StoreData[param.index].data.cardID);
+                var card = CardDataWrapper.GetData((short)MyStoreControl.StoreData[param.index].data.cardID);
                 var storeData = MyStoreDataWrapper.GetData(param.itemCode);
                 param.cardLargeData = ViewControl.GetMyStoreCardParam(card, MyStoreControl.StoreData[param.index].data);
             }

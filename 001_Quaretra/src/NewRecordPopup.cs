@@ -12,7 +12,7 @@ namespace Quaretra
     {
         public class Param : Popup.Param
         {
-            public Cdn.WWWFile.DownloadPath albumPath;
+            public WWWFile.DownloadPath albumPath;
             public string albumTitle;
             public string score;
             public bool isWorldRecord;

@@ -199,12 +199,12 @@ namespace Quaretra
             {
                 switch (handle.code)
                 {
-                    case Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS:
+                    case ResponseCode.OK:
                         // SetData is silently skipped when the view is closed, but the callback
                         // still reports success.
                         SetData(list);
                         if (callback != null)
-                            callback(Quaretra.ErrorCodeControl.ResponseCode.RC_SUCCESS);
+                            callback(ResponseCode.OK);
                         break;
                     default:
                         if (callback != null)
@@ -253,7 +253,7 @@ namespace Quaretra
             {
                 // This builds a new Term on every access, so IsTimeLimit and IsDisplayed each
                 // convert again.
-                get { return data.ToTerm(0, 0); }
+                get { return Ext.TimeExtension.ToTerm(data, 0, 0); }
             }
 
             public int Index

@@ -380,7 +380,7 @@ namespace Quaretra
                     {
                         Data item = enumerator.Current.Value;
                         {
-                            if (item.TargetLanguage == Language.KO)
+                            if (item.TargetLanguage == Language.Korean)
                             {
                                 KoreanNoticeList.Add(item);
                             }
@@ -412,7 +412,7 @@ namespace Quaretra
 
                 List<Data> list = new List<Data>();
                 DateTime now = TimeControl.CurrentTime;
-                if (LocaleControl.LanguageBuiltInType == Language.KO)
+                if (LocaleControl.LanguageBuiltInType == Language.Korean)
                 {
                     for (int i = 0; i < KoreanNoticeList.Count; ++i)
                     {

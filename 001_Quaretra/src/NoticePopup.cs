@@ -11,7 +11,7 @@ namespace Quaretra
     {
         public class Param : MessagePopup.Param
         {
-            public Cdn.WWWFile.DownloadPath imagePath;
+            public WWWFile.DownloadPath imagePath;
         }
 
         public enum EVENT

@@ -20,7 +20,7 @@ namespace Quaretra
             isImageClick = false;
 
             // 테스트 디바이스면
-            if (VersionControl.TargetDevice == VERSION_TYPE.TestAll)
+            if (VersionControl.TargetDevice == Device.UNITY3D)
             {
                 // 팝업을 연다.
                 CheckNoticePopup();

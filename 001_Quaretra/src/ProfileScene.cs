@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Mina.Wrapper;
+using Ext.String;
 
 namespace Quaretra
 {

@@ -11,7 +11,7 @@ namespace Quaretra
     {
         public class Param : MessagePopup.Param
         {
-            public Cdn.WWWFile.DownloadPath profilePath;
+            public WWWFile.DownloadPath profilePath;
 
             public void Dispose()
             {

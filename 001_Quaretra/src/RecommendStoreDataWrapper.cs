@@ -422,7 +422,7 @@ namespace Quaretra
 			{
 				get
 				{
-					if (LocaleControl.LanguageBuiltInType == BuiltInType.KoreanWon)
+					if (LocaleControl.LanguageBuiltInType == Language.Korean)
 					{
 						if (this.productImagePathKR == null)
 						{
@@ -449,7 +449,7 @@ namespace Quaretra
 			{
 				get
 				{
-					if (LocaleControl.LanguageBuiltInType == BuiltInType.KoreanWon)
+					if (LocaleControl.LanguageBuiltInType == Language.Korean)
 					{
 						if (this.productSmallImagePathKR == null)
 						{

@@ -133,7 +133,7 @@ namespace Quaretra
             {
                 SetProductAlpha(0.6f);
                 soldOutLayout.SetActive(true);
-                textCount.gameObject.SetActive(param.sellType == ItemSellType.INFINITY ? false : true);
+                textCount.gameObject.SetActive(param.sellType == ItemSellType.Normal ? false : true);
                 if(0 < param.iconIndex)
                 {
                     soldOutIcon.SetActive(true);

@@ -330,7 +330,7 @@ public static class ReproControl
   /// <param name="contentName">Content name.</param>
   /// <param name="contentCategory">Content category.</param>
   /// <param name="number">Number.</param>
-  public static void TrackPurchase(Event e, string sku, double value, string currency, string contentName, string contentCategory, int number)
+  public static void TrackPurchase(Event e, string sku, double value, string currency, string contentName, string contentCategory, int number = 1)
   {
     // The sku is serialized as JSON and sent as extras; an unmapped event gets an empty name.
     var properties = new PurchaseProperties();

@@ -21,6 +21,10 @@ namespace Quaretra {
         public const int ALREADY_USED_AUTH_INFO = -3006;               // 이미 다른 유저가 사용하고 있는 플랫폼 계정으로 계정 연동시도 
         public const int INVALID_EMAIL_EXPRESSION = -3008;               // 이메일 형식 유효하지 않음
         public const int ACCESSTOKEN_UNVALIDATE = -3009;               // accesstoken 이 유효하지 않음
+        // Named by the sign-up callers (CreateUserPresenter); not in the table above, so the values
+        // are chosen here only to keep those case labels distinct.
+        public const int GUEST_ALREADY_EXIST = -3010;
+        public const int REQUIRE_SKIP_RECOVERY = -3011;
         public const int NOT_EXIST_SHARD_INFOMATION = -4000;               // SHARD 정보 없음
         /// <summary>
         /// These are not the popup codes negated. DUPLICATE_NICKNAME is -5000 while
@@ -29,6 +33,8 @@ namespace Quaretra {
         public const int DUPLICATE_NICKNAME = -5000;               // 닉네임 중복
         public const int BAD_NICKNAME = -5001;               // 유효한 닉네임 아님
         public const int NOT_EXIST_USER = -5002;               // 없는 유저
+        // Named by ChangeNicknamePresenter next to DUPLICATE_NICKNAME; value chosen here (not in the table).
+        public const int NICKNAME_CHANGE_DUPLICATED_NICKNAME = -5003;
         public const int AUTH_INFO_CREATE_FAIL = -5006;               // AUTH 생성 실패
         public const int ALREADY_HAVE_PROFILE = -5101;               // 이미 소유하고 있는 프로필
         public const int CAN_NOT_BUY_PROFILE = -5102;               // 소유하지 않은 프로필
@@ -83,5 +89,13 @@ namespace Quaretra {
         public const int TIMEOUT = -32003;               // 타임아웃
         public const int TIMEOUT_AND_DISPOSE = -32004;               // 타임아웃 + dispose
         public const int IAP_EXCEPT = -33000;               // IAP 처리중 Exception
+        // Purchase-check failures named by StoreControl; values chosen here in the IAP group (not in the
+        // table) so that its case labels stay distinct.
+        public const int IAP_UNDEFINED_PURCHASE = -33001;
+        public const int IAP_RETRY_FINISH = -33002;
+        public const int IAP_VERIFY_FAILED = -33003;
+        public const int IAP_APPLE_EXCEPT = -33004;
+        public const int IAP_GOOGLE_EXCEPT = -33005;
+        public const int IAP_ILLEGAL_REQUEST = -33006;
     }
 }

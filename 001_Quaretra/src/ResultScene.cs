@@ -483,7 +483,7 @@ namespace Quaretra
 
                 switch (response)
                 {
-                    case NetworkResponseCode.OK:
+                    case ResponseCode.OK:
                         {
                             ReproControl.TrackClear(GameControl.SelectedDifficult);
                             StoreControl.ConditionIncrease(PrintSight.Result, ActionType.Entry);
@@ -497,7 +497,7 @@ namespace Quaretra
                                 {
                                     switch (responseCode)
                                     {
-                                        case NetworkResponseCode.OK:
+                                        case ResponseCode.OK:
                                             {
                                                 this.consumeHeadphoneCount = SelectMusicControl.GetPlayHeadphoneCount(GameControl.SelectedMusicCode, GameControl.SelectedDifficult);
                                                 this.sceneView.RefreshHeadphoneEvent(GetResultViewParam());
@@ -943,7 +943,7 @@ namespace Quaretra
                 // further step.
                 switch (response)
                 {
-                    case NetworkResponseCode.OK:
+                    case ResponseCode.OK:
                         {
                             this.SetStateLeagueRankingRenewal();
                         }
@@ -1339,7 +1339,7 @@ namespace Quaretra
                            {
                                LoadingIndicator.Complete();
 
-                               if (NetworkResponseCode.OK == result)
+                               if (ResponseCode.OK == result)
                                {
                                    // Before replaying, the song's top score is stored. NewRecord
                                    // checks against this top score to decide whether a world

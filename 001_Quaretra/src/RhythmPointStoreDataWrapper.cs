@@ -167,7 +167,7 @@ namespace Quaretra
 			{
 				get
 				{
-					if (LocaleControl.LanguageBuiltInType == BuiltInType.KoreanWon)
+					if (LocaleControl.LanguageBuiltInType == Language.Korean)
 					{
 						if (this.productImagePathKR == null)
 						{

@@ -86,7 +86,7 @@ namespace Quaretra
             Mina.Wrapper.SoundFx.Play(AssetPathControl.SOUND_BUTTON_NORMAL);
             ADPresenter.Param param = new ADPresenter.Param();
             param.type = ADType.CARDPACK2;
-            PresenterFactory.Open(PresenterFactory.Type.AD_VIDEO_POPUP, param, (IPresenter.Result result) =>
+            PresenterFactory.Open(PresenterFactory.Type.AD, param, (IPresenter.Result result) =>
             {
                 Action callback = () =>
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine.Purchasing;
-using UnityEngine.Purchasing.Security;
 using Ext.Debugging;
 using UnityEngine;
 
@@ -9,7 +8,6 @@ using System.Collections.Generic;
 using Ext.Async;
 using Ext.Unity3D;
 using Ext.String;
-using UnityEngine.Purchasing.Extension;
 
 /// <summary>
 /// Static facade over a lazily created single instance that Unity IAP calls back as its store

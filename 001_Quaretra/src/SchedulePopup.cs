@@ -184,7 +184,7 @@ namespace Quaretra
             {
                 // The name carries the data index, matching other popups that read indices back
                 // from GameObject names.
-                cellView.name = dataIndex.ToString();
+                cellView.gameObject.name = dataIndex.ToString();
                 cellView.dataIndex = dataIndex;
                 cellView.cellIndex = cellIndex;
 

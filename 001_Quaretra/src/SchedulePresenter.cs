@@ -32,7 +32,7 @@ namespace Quaretra
 				LoadingIndicator.Active(62);
 				ScheduleControl.GetSchedule((responseCode) => {
 					LoadingIndicator.Complete();
-					if (responseCode == ApiExceptControl.NET_SUCCESS_CODE)
+					if (responseCode == ResponseCode.OK)
 					{
 						// 미션 api 이후 수행될 api
 						LoadingIndicator.Active(63);
@@ -40,7 +40,7 @@ namespace Quaretra
 						// succeeds, because the bonus experience banner depends on it.
 						GameEventControl.GetGameEventInfo((code)=>{
 							LoadingIndicator.Complete();
-							if (code == ApiExceptControl.NET_SUCCESS_CODE)
+							if (code == ResponseCode.OK)
 							{
 								OpenPopup();
 							}
@@ -265,7 +265,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch(responseCode)
 				{
-					case ApiExceptControl.NET_SUCCESS_CODE:
+					case ResponseCode.OK:
 						// 보상 수령 후에 체험 여부를 다시 체크. 체험중이었다가 피버타임(체험)이 지나면 다시 체크해줘야함
 						Action act = () =>{
 							popup.Hide();
@@ -345,13 +345,13 @@ namespace Quaretra
 			LoadingIndicator.Active(65);
 			ScheduleControl.GetSchedule((responseCode) => {
 				LoadingIndicator.Complete();
-				if (responseCode == ApiExceptControl.NET_SUCCESS_CODE)
+				if (responseCode == ResponseCode.OK)
 				{
 					// 미션 api 이후 수행될 api
 					LoadingIndicator.Active(66);
 					GameEventControl.GetGameEventInfo((code)=>{
 						LoadingIndicator.Complete();
-						if (code == ApiExceptControl.NET_SUCCESS_CODE)
+						if (code == ResponseCode.OK)
 						{
 							popup.Show();
 							popup.SetExpiredTime(ScheduleControl.ExpiredTime);
@@ -382,7 +382,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch(responseCode)
 				{
-					case ApiExceptControl.NET_SUCCESS_CODE:
+					case ResponseCode.OK:
 						int msgId = (int)VirtualTableIndex.Buy_Mission_Complete_Popup;
 						if (isOpenByAD)
 						{

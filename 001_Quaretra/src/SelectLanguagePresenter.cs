@@ -74,7 +74,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch(responseCode)
 				{
-					case ApiExceptControl.NET_SUCCESS_CODE:
+					case ResponseCode.OK:
 						LocaleControl.LanguageCode = language;
 
 						SceneControl.SCENE_TYPE openSceneType = SceneControl.SceneId;

@@ -307,7 +307,7 @@ namespace Quaretra
                 {
                     // The meaning of 50u is fixed by LoadFrom_File_or_Location; it is passed the
                     // same for every file.
-                    waiter.Add(WWWFile.LoadFrom_File_or_Location(path.Type, path.FilePath, path.Version, path.Locations, 50u, WWWFile.ORDER.ANY, errCheckerCallback));
+                    waiter.Add(WWWFile.LoadFrom_File_or_Location(path.Type(), path.FilePath(), path.Version(), path.Locations(), 50u, WWWFile.ORDER.ANY, errCheckerCallback));
                 }
             }
 

@@ -1034,7 +1034,7 @@ namespace Quaretra
             }
 
             difficltText = string.Format(LocaleControl.GetString(20403118L), difficltText);
-            Toast.Active(difficltText, ViewControl.ToastTouchable);
+            Toast.Active(difficltText, ViewControl.ToastTouchable, ViewControl.ToastTime);
             UpdateMusicList(AlbumDataWrapper.GetData(selectAlbumCode).Index);
         }
 

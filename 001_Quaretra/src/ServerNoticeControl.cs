@@ -68,7 +68,7 @@ namespace Quaretra
             string comment = string.Empty;
             // Korean locale reads the KR list; every other language reads the EN list.
             DateTime now = TimeControl.CurrentTime;
-            if (LocaleControl.LanguageBuiltInType == LanguageType.KOREAN)
+            if (LocaleControl.LanguageBuiltInType == Language.Korean)
             {
                 for (int i = 0; i < ServerNoticeListKR.Count; i++)
                 {

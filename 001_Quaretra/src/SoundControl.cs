@@ -98,7 +98,7 @@ namespace Quaretra
                 SelectMusicScene selectScene = (SelectMusicScene)SceneControl.SceneInstance;
                 // Outside the detail state the music preview plays. Otherwise the saved BGM
                 // resumes.
-                if (selectScene != null && selectScene.State != SelectMusicScene.StateID.DETAIL)
+                if (selectScene != null && selectScene.State != (int)SelectMusicScene.StateType.Info)
                 {
                     selectScene.PlayPreview();
                 }

@@ -46,7 +46,7 @@ namespace Quaretra
 
         private void Start()
         {
-            if (StartSceneType == SceneControl.SCENE_TYPE.NONE)
+            if (StartSceneType == SceneControl.SCENE_TYPE.None)
             {
                 return;
             }
@@ -119,7 +119,7 @@ namespace Quaretra
             SystemControl.ApplicationQuit();
         }
 
-        public static void SwitchFontToMatchLangaugeSetting(Scene scene, LoadSceneMode mode)
+        public static void SwitchFontToMatchLangaugeSetting(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
         {
             SwitchFontToMatchLangaugeSetting(false);
         }
@@ -133,7 +133,7 @@ namespace Quaretra
         {
             switch (LocaleControl.LanguageBuiltInType)
             {
-                case AssetBuiltInType.Language.Korean:
+                case Language.Korean:
                     UnityEngine.UI.Text[] textsArrayKo = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text[];
                     var fontLoadKo = Resources.Load("Fonts/NotoSansCJKjp-Regular") as Font;
                     int koCnt = 0;
@@ -158,7 +158,7 @@ namespace Quaretra
                     }
                     break;
 
-                case AssetBuiltInType.Language.English:
+                case Language.English:
                     UnityEngine.UI.Text[] textsArrayEn = Resources.FindObjectsOfTypeAll(typeof(UnityEngine.UI.Text)) as UnityEngine.UI.Text[];
                     var fontLoadEn = Resources.Load("Fonts/NotoSansCJKtc-DemiLight") as Font;
                     int enCnt = 0;

@@ -94,7 +94,7 @@ namespace Quaretra
 			{
 				get
 				{
-					if (LocaleControl.LanguageBuiltInType == BuiltInType.KoreanWon)
+					if (LocaleControl.LanguageBuiltInType == Language.Korean)
 					{
 						if (this.headerImagePathKR == null)
 						{

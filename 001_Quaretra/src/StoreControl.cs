@@ -789,7 +789,7 @@ public class StoreControl
 					}
 					if (callback != null)
 					{
-						callback(Network.ErrorCode.SUCCEED);
+						callback(ResponseCode.OK);
 					}
 				}
 				else
@@ -800,7 +800,7 @@ public class StoreControl
 						{
 							if (callback != null)
 							{
-								callback(Network.ErrorCode.EXCEPT1);
+								callback(ResponseCode.EXCEPT);
 							}
 							break;
 						}
@@ -827,7 +827,7 @@ public class StoreControl
 					}
 					if (callback != null)
 					{
-						callback(Network.ErrorCode.SUCCEED);
+						callback(ResponseCode.OK);
 					}
 				}
 				else
@@ -838,7 +838,7 @@ public class StoreControl
 						{
 							if (callback != null)
 							{
-								callback(Network.ErrorCode.EXCEPT1);
+								callback(ResponseCode.EXCEPT);
 							}
 							break;
 						}
@@ -856,7 +856,7 @@ public class StoreControl
 				{
 					if (callback != null)
 					{
-						callback(Network.ErrorCode.SUCCEED);
+						callback(ResponseCode.OK);
 					}
 				}
 				else
@@ -867,7 +867,7 @@ public class StoreControl
 						{
 							if (callback != null)
 							{
-								callback(Network.ErrorCode.EXCEPT1);
+								callback(ResponseCode.EXCEPT);
 							}
 							break;
 						}
@@ -893,7 +893,7 @@ public class StoreControl
 					}
 					if (callback != null)
 					{
-						callback(Network.ErrorCode.SUCCEED);
+						callback(ResponseCode.OK);
 					}
 				}
 				else
@@ -904,7 +904,7 @@ public class StoreControl
 						{
 							if (callback != null)
 							{
-								callback(Network.ErrorCode.EXCEPT1);
+								callback(ResponseCode.EXCEPT);
 							}
 							break;
 						}
@@ -921,7 +921,7 @@ public class StoreControl
 		{
 			if(callback != null)
 			{
-				callback(Network.ErrorCode.EXCEPT1);
+				callback(ResponseCode.EXCEPT);
 			}
 			return;
 		}
@@ -947,7 +947,7 @@ public class StoreControl
 				{
 					if (callback != null)
 					{
-						callback(Network.ErrorCode.SUCCEED);
+						callback(ResponseCode.OK);
 					}
 				}
 				else
@@ -958,7 +958,7 @@ public class StoreControl
 						{
 							if (callback != null)
 							{
-								callback(Network.ErrorCode.EXCEPT1);
+								callback(ResponseCode.EXCEPT);
 							}
 							break;
 						}
@@ -1066,7 +1066,7 @@ public class StoreControl
 			{
 				if (callback != null)
 				{
-					callback(Network.ErrorCode.NOT_ENOUGH_DIAMOND, null);
+					callback(ResponseCode.NOT_ENOUGH_DIAMOND, null);
 				}
 				return;
 			}
@@ -1078,7 +1078,7 @@ public class StoreControl
 			{
 				if (callback != null)
 				{
-					callback(Network.ErrorCode.NOT_ENOUGH_RHYTHM_POINT, null);
+					callback(ResponseCode.NOT_ENOUGH_RHYTHM_POINT, null);
 				}
 				return;
 			}
@@ -1090,7 +1090,7 @@ public class StoreControl
 			{
 				if (callback != null)
 				{
-					callback(Network.ErrorCode.NOT_ENOUGH_RUBY, null);
+					callback(ResponseCode.NOT_ENOUGH_RUBY, null);
 				}
 				return;
 			}
@@ -1165,7 +1165,7 @@ public class StoreControl
 		}
 		else
 		{
-			symbolText = LocaleControl.GetString(MessageSymbol.UNKNOWN);
+			symbolText = LocaleControl.GetString(LocaleCodes.STORE_POP_TEXT_DEFAULT_CURRENCY_SYMBOL);
 			priceText = price.ToCommaSeparatedStringR(3, 2);
 		}
 	}
@@ -1249,7 +1249,7 @@ public class StoreControl
 				{
 					switch (NetworkCode)
 					{
-						case Network.ErrorCode.EXCEEDED_NUMBER_OF_PURCHASES:
+						case ResponseCode.EXCEED_PURCHASE_PACKAGE_ITEM:
 							IAP_Except(IAP_RESULT.ExceededNumberOfPurchases, -1, resultCallback);
                             break;
 						default:
@@ -1298,7 +1298,7 @@ public class StoreControl
 					CardBookControl.Regist(recentProvideWithEvents.recentProvidedList,
 						delegate(int responseCode)
 						{
-							if (responseCode == Network.ErrorCode.SUCCEED)
+							if (responseCode == ResponseCode.OK)
 							{
 								nextStep(handle.code, recentProvideWithEvents.recentProvidedList, recentProvideWithEvents.effectedEvent);
 							}
@@ -1336,17 +1336,17 @@ public class StoreControl
 		{
 			switch (responseCode)
 			{
-				case Network.ErrorCode.IAP_DUPLICATED_TRANSCTION:
+				case ResponseCode.ALREADY_PROCEEDED_TRANSACTION:
 					return SSP.Response.DuplicateExcept;
-				case Network.ErrorCode.EXCEEDED_NUMBER_OF_PURCHASES:
+				case ResponseCode.EXCEED_PURCHASE_PACKAGE_ITEM:
 					return SSP.Response.ExceededNumberOfPurchases;
-				case Network.ErrorCode.IAP_UNDEFINED_PURCHASE:
-				case Network.ErrorCode.IAP_RETRY_FINISH:
-				case Network.ErrorCode.IAP_VERIFY_FAILED:
-				case Network.ErrorCode.IAP_APPLE_EXCEPT:
-				case Network.ErrorCode.IAP_GOOGLE_EXCEPT:
-				case Network.ErrorCode.IAP_OTHERS_EXCEPT:
-				case Network.ErrorCode.IAP_ILLEGAL_REQUEST:
+				case ResponseCode.IAP_UNDEFINED_PURCHASE:
+				case ResponseCode.IAP_RETRY_FINISH:
+				case ResponseCode.IAP_VERIFY_FAILED:
+				case ResponseCode.IAP_APPLE_EXCEPT:
+				case ResponseCode.IAP_GOOGLE_EXCEPT:
+				case ResponseCode.IAP_EXCEPT:
+				case ResponseCode.IAP_ILLEGAL_REQUEST:
 					return SSP.Response.InvalidPurchaseExcept;
 				default:
 					if (forceFinish)
@@ -1539,7 +1539,7 @@ public class StoreControl
 				}
 				else
 				{
-					int responseCode = Network.ErrorCode.SUCCEED;
+					int responseCode = ResponseCode.OK;
 					
 					SSP.Response ret = IAP_ParseCheckCode(responseCode, forceFinish);
 					

@@ -595,7 +595,7 @@ namespace Quaretra
 	                        // it runs even when the IAP result is not OK.
 	                        ViewControl.PlayPurchaseDonePopup(provideList, () =>
 	                        {
-	                            if (result == StoreControl.IAP_RESULT.OK)
+	                            if (result == StoreControl.IAP_RESULT.Ok)
 	                            {
 	                                #region Event Tracking - Store - BuyRecommendProductByInAppPurchase
 	                                AddRecommendCountMap(data);
@@ -922,7 +922,7 @@ namespace Quaretra
 
                             ViewControl.PlayPurchaseDonePopup(provideList, () =>
 			            {
-				            if (StoreControl.IAP_RESULT.OK == result)
+				            if (StoreControl.IAP_RESULT.Ok == result)
 				            {
                                 // Passes the server's event list to the item, so its event state
                                 // can change after the purchase.
@@ -1361,7 +1361,7 @@ namespace Quaretra
 	            #region 상품 신청 가능 갯수
 	            // Common items show the buys left in the period only when BuyCount is positive.
 	            // For example, a BuyCount of 3 with 1 bought shows 2.
-	            if (ItemSellType.Common == data.SellType)
+	            if (ItemSellType.Normal == data.SellType)
 	            {
 	                if (0 < data.BuyCount)
 	                {
@@ -1413,7 +1413,7 @@ namespace Quaretra
 
 	            if (!isMembershipBuySoldout)
 	            {
-	                if (ItemSellType.Common == data.SellType)
+	                if (ItemSellType.Normal == data.SellType)
 	                {
                         // Sold Out 가능 여부
 	                    // BuyCount 0인 경우 : 기간 중 무제한

@@ -241,7 +241,7 @@ namespace Quaretra
                         SelectMusicScene selectScene = (SelectMusicScene)SceneControl.SceneInstance;
                         if (selectScene != null)
                         {
-                            if (selectScene.State != SelectMusicScene.StateID.DETAIL)
+                            if (selectScene.State != (int)SelectMusicScene.StateType.Info)
                             {
                                 selectScene.StopPreview();
                             }
@@ -304,7 +304,7 @@ namespace Quaretra
                             if (SceneControl.SceneId == SceneControl.SCENE_TYPE.SelectMusic)
                             {
                                 SelectMusicScene selectScene = (SelectMusicScene)SceneControl.SceneInstance;
-                                if (selectScene != null && selectScene.State != SelectMusicScene.StateID.DETAIL)
+                                if (selectScene != null && selectScene.State != (int)SelectMusicScene.StateType.Info)
                                 {
                                     selectScene.PlayPreview();
                                 }

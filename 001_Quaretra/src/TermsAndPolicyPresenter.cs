@@ -59,7 +59,7 @@ namespace Quaretra {
 		/// </summary>
 		public void GetTerms(Action<string, string, string> callBack) {
 			// Language code 0 selects the first URL key; every other code uses the JP key.
-			GameConfig mConfigKey = (LocaleControl.LanguageCode == 0) ? GameConfig.TERMS_LIST_URL : GameConfig.TERMS_LIST_URL_JP;
+			GameConfig mConfigKey = (LocaleControl.LanguageCode == 0) ? GameConfig.TRM_KR_URL : GameConfig.TRM_EN_URL;
 			System.Text.StringBuilder mBuilder = new System.Text.StringBuilder(ConfigControl.GetSafe(string.Empty, mConfigKey));
 			// The millisecond timestamp makes each request URL unique, so a cached copy is not
 			// returned.
@@ -120,7 +120,7 @@ namespace Quaretra {
 		/// Same pattern as GetTerms but in two pieces, or two nulls on failure.
 		/// </summary>
 		public void GetPolicy(Action<string, string> callBack) {
-			GameConfig mConfigKey = (LocaleControl.LanguageCode == 0) ? GameConfig.POLICY_LIST_URL : GameConfig.POLICY_LIST_URL_JP;
+			GameConfig mConfigKey = (LocaleControl.LanguageCode == 0) ? GameConfig.PRI_KR_URL : GameConfig.PRI_EN_URL;
 			System.Text.StringBuilder mBuilder = new System.Text.StringBuilder(ConfigControl.GetSafe(string.Empty, mConfigKey));
 			mBuilder.Append("?t=").Append(TimeExtension.DateTimeToUnixTimeMs(DateTime.UtcNow));
 			string url = mBuilder.ToString();

@@ -35,6 +35,7 @@ namespace Quaretra
 		public enum Cohort
 		{
 			Member = 1,
+			Language = 4,
 		}
 
 		public static string TrackEventCategoryVideoAds = "07_video_ads";

@@ -2,7 +2,6 @@ using Ext.Unity3D;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Ext.Unity3D.Cdn;
-using NamecardDataMasterWrapper = MasterData.NamecardDataMaster.Wrapper;
 namespace Quaretra
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using Ext.Unity3D.Cdn;
-using NationDataMasterWrapper = MasterData.NationDataMaster.Wrapper;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -69,7 +69,7 @@ namespace Quaretra {
 		private void onClickedProfileSelect(TutorialProfilePopup pop) {
 			// With Taiwan open, the country step is skipped and the name card opens straight after
 			// the profile; SelectedNationCode then stays -1.
-			if(ConfigControl.GetSafe <bool> (false, GameConfig.TAIWAN_IS_OPEN)) {
+			if(ConfigControl.GetSafe (false, GameConfig.TAIWAN_IS_OPEN)) {
 				// 대만
 				TutorialNameCardPopup.Param p = new TutorialNameCardPopup.Param();
 				p.icon = LocaleControl.GetString((int)LocaleName.POPUP_TERMS_AND_NAMECARD_TITLE_TEXT, LocaleControl.LanguageBuiltInType, LocaleType.Icon);

@@ -1458,7 +1458,7 @@ namespace Quaretra
                     if (handle.isSucceed)
                     {
                         Me.language = (Language)language;
-                        TrackingControl.SetCustomCohort(CohortStatID.Language, LocaleControl.LanguageBuiltInType.ToString());
+                        TrackingControl.SetCustomCohort((int)TrackingControl.Cohort.Language, LocaleControl.LanguageBuiltInType.ToString());
                         TrackingControl.SetTargetingData("Language", LocaleControl.LanguageCode);
 
 

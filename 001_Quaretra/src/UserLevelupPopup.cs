@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D.Cdn;
 
-using UnityEngine.Sprites;
 using UnityEngine.EventSystems;
 using Newtonsoft.Json;
 

@@ -1,9 +1,8 @@
-using Firebase.Messaging;
 using UnityEngine;
 
 namespace Quaretra
 {
-    public static class Util
+    public static partial class Util
     {
         /// <summary>
         /// Labels a login channel for cohort tracking; any unlisted enum value yields "UNDEFINED"

@@ -9,6 +9,7 @@ using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Fabric.Crashlytics;
+using Webview;
 using UnityEngine;
 namespace Quaretra
 {
