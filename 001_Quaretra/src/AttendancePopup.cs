@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Ext.Async;
 using Ext.Unity3D;
-using Mina.Wrapper;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

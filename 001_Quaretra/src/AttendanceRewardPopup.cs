@@ -1,4 +1,3 @@
-using Mina.Wrapper;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Ext.Unity3D;
 using Ext.Async;
 using Ext.Unity3D.Cdn;
-using Mina.Wrapper;
 using UnityEngine.UI;
 
 namespace Quaretra

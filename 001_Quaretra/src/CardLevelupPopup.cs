@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Ext.Async;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Mina.Wrapper;
 using UnityEngine;
 using UnityEngine.UI;
 using Util.Ext;

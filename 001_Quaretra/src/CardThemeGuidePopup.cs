@@ -4,12 +4,10 @@ using System.Collections.Generic;
 using Ext.Async;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Mina.Wrapper;
 using UnityEngine;
 using UnityEngine.UI;
 using Util.Ext;
 
-using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 
 #endregion

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using EnhancedUI.EnhancedScroller;
-using Mina.Wrapper;
 using Quaretra.Network.Model.Entity;
 
 namespace Quaretra

@@ -1,6 +1,5 @@
 using System;
 
-using Mina.Wrapper;
 using Quaretra.Network.Model.Entity;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Ext;
 using UnityEngine;
 using Quaretra.Network.Model.Entity;
-using Mina.Wrapper;
 
 using Quaretra;
 

@@ -1,7 +1,6 @@
 using System;
 
 using Quaretra;
-using Mina.Wrapper;
 
 using Quaretra.Network.Model.Entity;
 using UnityEngine.Networking;

@@ -9,7 +9,6 @@ using Ext.Async;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
-using Mina.Wrapper;
 using Quaretra;
 
 namespace Quaretra

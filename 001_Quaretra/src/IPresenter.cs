@@ -1,4 +1,3 @@
-using com.quaretra.project.ngui;
 
 namespace Quaretra {
 	/* 뷰 연결 */

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Ext.Async;
 using Ext.String;
 using Ext.Unity3D.Cdn;
-using Mina.Wrapper;
 using UnityEngine;
 
 namespace Quaretra

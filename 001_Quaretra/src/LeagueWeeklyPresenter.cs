@@ -88,7 +88,7 @@ namespace Quaretra
 				if (recordInfo.MusicID == -1)
 					continue;
 
-				WWWFile.DownloadPath imagePath = MusicDataWrapper.GetData(recordInfo.MusicID).Album.ImageSmallPath;
+				DownloadPath imagePath = MusicDataWrapper.GetData(recordInfo.MusicID).Album.ImageSmallPath;
 				PreloadControl.AddDownloadPath("LeagueWeekly", imagePath);
 			}
 			

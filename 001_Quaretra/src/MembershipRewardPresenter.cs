@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Mina;
-using Mina.Wrapper;
 
 namespace Quaretra
 {

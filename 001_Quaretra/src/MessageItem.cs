@@ -1,6 +1,5 @@
 using System;
 using Ext.Unity3D.UI;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ namespace Quaretra
 {
 	using UnityEngine;
 	using Ext.String;
-	using Mina.Wrapper;
 	
 	/// <summary>
 	/// Presenter for unlocking a locked song, either with a pass ticket the player owns or by

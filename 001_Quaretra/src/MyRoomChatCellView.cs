@@ -1,5 +1,4 @@
 using Ext.Unity3D.UI;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D;
-using EnhancedUI.EnhancedScroller;
 using Ext.Unity3D.Cdn;
 using Mina.Wrapper;
 namespace Quaretra

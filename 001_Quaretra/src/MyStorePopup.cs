@@ -6,7 +6,6 @@ using Ext.Event;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
-using Mina.Wrapper;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using EnhancedUI.EnhancedScroller;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -248,10 +248,11 @@ namespace Quaretra
             }
 
             popup.Setup(param, callback);
-            popup.Build();
 
             if (isFound)
             {
+                popup.Build();
+
                 if (null != onLoaded)
                 {
                     onLoaded(popup);
@@ -259,6 +260,7 @@ namespace Quaretra
             }
             else
             {
+                // Nothing to show: the stand-in only closes again on the next frame.
                 Popup missing = popup;
                 Wait.Active(0f, false, (data) =>
                 {

@@ -5,7 +5,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.String;
-using Mina.Wrapper;
 
 namespace Quaretra{
     /// <summary>

@@ -1,6 +1,5 @@
 using Ext.String;
 using Ext.Unity3D;
-using Mina.Wrapper;
 using UnityEngine;
 using UnityEngine.UI;
 

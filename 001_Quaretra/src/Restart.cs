@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Mina;
 using Ext.Unity3D;
 
 namespace Quaretra

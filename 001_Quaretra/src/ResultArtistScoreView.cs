@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using EnhancedUI;
 using EnhancedUI.EnhancedScroller;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EnhancedUI.EnhancedScroller;
 
 using Ext;
 using Ext.Async;
@@ -8,7 +7,6 @@ using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
 using Ext.Unity3D.UI;
 using Ext.String;
-using Mina.Wrapper;
 using Quaretra;
 
 namespace Quaretra

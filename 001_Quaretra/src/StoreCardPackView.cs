@@ -1,4 +1,3 @@
-using Mina.Wrapper;
 using System;
 using UnityEngine;
 using EnhancedUI.EnhancedScroller;

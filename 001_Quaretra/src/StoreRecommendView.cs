@@ -1,5 +1,4 @@
 using EnhancedUI.EnhancedScroller;
-using Mina.Wrapper;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

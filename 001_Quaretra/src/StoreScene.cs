@@ -8,7 +8,6 @@ using Ext.Unity3D.Cdn;
 using UnityEngine;
 using Quaretra.Network;
 using Quaretra.Network.Model.Entity;
-using Mina;
 using Mina.Wrapper;
 
 namespace Quaretra

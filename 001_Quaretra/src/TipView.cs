@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Ext.Async;
+using Ext.Unity3D.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

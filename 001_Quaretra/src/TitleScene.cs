@@ -3,7 +3,6 @@ namespace Quaretra
     using System;
     using Ext.String;
     using Ext.Unity3D;
-    using Mina;
     using Mina.Wrapper;
     using Quaretra.Network.Model.Entity;
     using UnityEngine;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Mina;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;

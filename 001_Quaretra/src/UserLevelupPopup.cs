@@ -1,7 +1,6 @@
 using Ext.String;
 using Ext.Unity3D;
 using Ext.Unity3D.UI;
-using Mina;
 using UnityEngine;
 using UnityEngine.UI;
 using Ext.Unity3D.Cdn;

@@ -1,6 +1,5 @@
 using Quaretra.Network;
 using Newtonsoft.Json;
-using Sysb;
 using System.Text;
 using UnityEngine;
 

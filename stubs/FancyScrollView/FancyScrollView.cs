@@ -15,7 +15,9 @@ public class FancyScrollView<TData, TContext> : MonoBehaviour where TContext : c
     [SerializeField] Transform cellContainer = null;
 
     readonly List<FancyScrollViewCell<TData, TContext>> cells = new List<FancyScrollViewCell<TData, TContext>>();
-    float currentPosition;
+
+    /// <summary>The scroll position (in data indices) the cells were last laid out at.</summary>
+    public float currentPosition;
 
     protected TContext context;
     protected List<TData> cellData = new List<TData>();

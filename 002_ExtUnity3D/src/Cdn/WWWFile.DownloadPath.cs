@@ -8,8 +8,9 @@ namespace Ext.Unity3D.Cdn
     {
         /// <summary>
         /// Where one data file comes from (url) and where it is installed (file path), with the
-        /// version that names its content. A url that is not a net url (a local or built-in path)
-        /// makes the path built-in: its data ships with the application and is never downloaded.
+        /// version that names its content. A local url (a file:// uri or a rooted path, e.g. under
+        /// Application.streamingAssetsPath) makes the path built-in: its data ships with the
+        /// application and is never downloaded.
         /// </summary>
         public sealed class DownloadPath
         {
@@ -72,7 +73,7 @@ namespace Ext.Unity3D.Cdn
 
             public bool IsBuiltIn()
             {
-                return !string.IsNullOrEmpty(this.url) && !WWWFile.Location.IsNetUrl(this.url);
+                return WWWFile.Location.IsLocalUrl(this.url);
             }
 
             // The _UnsafeAccess_ members read and write the fields of a path that may be shared by

@@ -8,8 +8,7 @@ namespace Ext.Unity3D.Cdn
     {
         /// <summary>
         /// A place a load may take its data from: a net url (http, https, ftp) read through WWW, or a
-        /// local file (a file:// uri, a rooted path, or a path relative to the built-in folder
-        /// Application.streamingAssetsPath).
+        /// local file (a file:// uri or a rooted path, e.g. under Application.streamingAssetsPath).
         /// </summary>
         public sealed class Location
         {
@@ -101,7 +100,19 @@ namespace Ext.Unity3D.Cdn
             }
 
             /// <summary>
-            /// The disk path of a local location.
+            /// True for file:// uris and rooted paths.
+            /// </summary>
+            internal static bool IsLocalUrl(string url)
+            {
+                if (string.IsNullOrEmpty(url))
+                {
+                    return false;
+                }
+                return url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) || Path.IsPathRooted(url);
+            }
+
+            /// <summary>
+            /// The disk path of a local url.
             /// </summary>
             internal static string ToLocalPath(string url)
             {
@@ -109,11 +120,7 @@ namespace Ext.Unity3D.Cdn
                 {
                     return new Uri(url).LocalPath;
                 }
-                if (Path.IsPathRooted(url))
-                {
-                    return url;
-                }
-                return Path.Combine(Application.streamingAssetsPath, url);
+                return url;
             }
         }
     }

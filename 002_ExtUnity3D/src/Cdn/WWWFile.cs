@@ -25,7 +25,8 @@ namespace Ext.Unity3D.Cdn
     /// <see cref="LoadFrom_Ram_or_File_or_Location"/> also keeps the data in the RAM cache
     /// (<see cref="RamCacheMap"/>), so repeated loads of one key share one load.
     /// </para>
-    /// Callbacks always run from <see cref="Update"/>, never inside the load call.
+    /// Callbacks always run from <see cref="Update"/>, never inside the load call. The options bits
+    /// of the load calls are accepted for the callers' sake and not interpreted.
     /// </summary>
     public static partial class WWWFile
     {
@@ -132,7 +133,6 @@ namespace Ext.Unity3D.Cdn
 
         /// <summary>
         /// Loads from the locations only; nothing is read from or written to disk.
-        /// The options are accepted for the callers' sake and not interpreted.
         /// </summary>
         public static Result LoadFrom_Location(TYPE type, Location[] locs, uint options = 0u, ORDER order = ORDER.ASYNC, OnResultCallback callback = null)
         {
@@ -736,6 +736,11 @@ namespace Ext.Unity3D.Cdn
                     if (this.current.IsNet)
                     {
                         this.www = new WWW(this.current.url);
+                        return false;
+                    }
+                    if (!Location.IsLocalUrl(this.current.url))
+                    {
+                        this.Error = "unsupported url: " + this.current.url;
                         return false;
                     }
                     string localPath = Location.ToLocalPath(this.current.url);

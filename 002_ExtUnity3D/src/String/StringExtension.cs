@@ -105,6 +105,23 @@ namespace Ext.String
         }
 
         /// <summary>
+        /// The stored-object key of a resource URL for a file-size lookup: the text from
+        /// startMarker up to endMarker (or the end), e.g. ".../bucket/resources/1.0.0/a.bytes?v=3"
+        /// with ("resources/1.0.0", "?v=") -> "resources/1.0.0/a.bytes"; empty when the URL does
+        /// not hold startMarker.
+        /// </summary>
+        public static string ToCheckFileSize(this string url, string startMarker, string endMarker)
+        {
+            int start = string.IsNullOrEmpty(url) ? -1 : url.IndexOf(startMarker, StringComparison.Ordinal);
+            if (start < 0)
+            {
+                return string.Empty;
+            }
+            int end = url.IndexOf(endMarker, start, StringComparison.Ordinal);
+            return end < 0 ? url.Substring(start) : url.Substring(start, end - start);
+        }
+
+        /// <summary>
         /// The currency symbol of a localized price text: what is left after removing the digits,
         /// the separators and the spaces, e.g. "$0.99" -> "$", "1,200 円" -> "円", "US$ 1.00" -> "US$".
         /// </summary>

@@ -379,7 +379,7 @@ namespace Ext.Unity3D.UI
         /// include localScale.x. Example with pivots 0.5 and scale 1: widths 100 and 60 with
         /// padding 20 give total 180, leftStart 10, posA -40, posB 60.
         /// </summary>
-        public static CenterPositionAB CalculateCenterLeftRight(RectTransform left, RectTransform right, float leftPadding = 0)
+        public static CenterPositionAB CalculateCenterLeftRight(this RectTransform left, RectTransform right, float leftPadding = 0)
         {
             CenterPositionAB cpab = new CenterPositionAB();
             float leftBtnWidth = left.rect.width * left.localScale.x;

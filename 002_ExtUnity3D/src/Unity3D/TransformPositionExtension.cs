@@ -21,6 +21,13 @@ namespace UnityEngine
             t.localPosition = p;
         }
 
+        public static void SetLocalPositionZ(this Transform t, float z)
+        {
+            Vector3 p = t.localPosition;
+            p.z = z;
+            t.localPosition = p;
+        }
+
         public static void SetLocalPositionXY(this Transform t, float x, float y)
         {
             Vector3 p = t.localPosition;
@@ -41,6 +48,11 @@ namespace UnityEngine
             Vector2 p = t.anchoredPosition;
             p.y = y;
             t.anchoredPosition = p;
+        }
+
+        public static void SetAnchoredPositionXY(this RectTransform t, float x, float y)
+        {
+            t.anchoredPosition = new Vector2(x, y);
         }
 
         public static void SetSizeDeltaWidth(this RectTransform t, float width)

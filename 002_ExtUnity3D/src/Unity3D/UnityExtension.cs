@@ -37,6 +37,29 @@ namespace Ext.Unity3D
 
         #endregion
 
+        #region GameObject
+
+        public static void Destroy(this GameObject go)
+        {
+            UnityEngine.Object.Destroy(go);
+        }
+
+        /// <summary>
+        /// Runs Awake of the scripts of an object that was never active, by activating it once;
+        /// its active state stays as it was.
+        /// </summary>
+        public static void ForceAwake(this GameObject go)
+        {
+            if (!go || go.activeSelf)
+            {
+                return;
+            }
+            go.SetActive(true);
+            go.SetActive(false);
+        }
+
+        #endregion
+
         #region Transform
 
         /// <summary>

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float smoothDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         public static float timeScale
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
             time = deltaTime = unscaledTime = unscaledDeltaTime = smoothDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 
@@ -231,7 +229,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1136;
         public static int height { get; private set; } = 640;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi { get { return 0f; } }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }

@@ -38,6 +38,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return (object)m_GameObject == null ? null : m_GameObject.m_Transform; } }
+        // Not Unity API: the studio framework's CachedGameObject, read on RectTransform, Text, views and buttons alike.
+        public GameObject CachedGameObject { get { return m_GameObject; } }
 
         public string tag
         {
@@ -101,8 +103,6 @@ namespace UnityEngine
         internal Action m_LateUpdateCall;
         internal bool m_CallsResolved;
 
-        public bool useGUILayout { get; set; } = true;
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -142,17 +142,12 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        public void Invoke(string methodName, float time) { InvokeScheduler.Add(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { InvokeScheduler.Add(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { InvokeScheduler.Cancel(this, null); }
-        public void CancelInvoke(string methodName) { InvokeScheduler.Cancel(this, methodName); }
-        public bool IsInvoking() { return InvokeScheduler.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return InvokeScheduler.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { InvokeScheduler.Add(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }
 
-    /// <summary>Pending Invoke/InvokeRepeating calls, run by the frame loop after Update.</summary>
+    /// <summary>Pending Invoke calls, run by the frame loop after Update.</summary>
     static class InvokeScheduler
     {
         sealed class Entry
@@ -160,28 +155,21 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string methodName;
             public float time;
-            public float repeatRate;
             public bool cancelled;
         }
 
         static readonly List<Entry> s_Entries = new List<Entry>();
 
-        public static void Add(MonoBehaviour target, string methodName, float time, float repeatRate)
+        public static void Add(MonoBehaviour target, string methodName, float time)
         {
-            s_Entries.Add(new Entry { target = target, methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
+            s_Entries.Add(new Entry { target = target, methodName = methodName, time = Time.time + time });
         }
 
-        public static void Cancel(MonoBehaviour target, string methodName)
+        public static void Cancel(MonoBehaviour target)
         {
             foreach (Entry e in s_Entries)
-                if (ReferenceEquals(e.target, target) && (methodName == null || e.methodName == methodName))
+                if (ReferenceEquals(e.target, target))
                     e.cancelled = true;
-            s_Entries.RemoveAll(e => e.cancelled);
-        }
-
-        public static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            return s_Entries.Exists(e => !e.cancelled && ReferenceEquals(e.target, target) && (methodName == null || e.methodName == methodName));
         }
 
         public static void Run()
@@ -190,16 +178,8 @@ namespace UnityEngine
             {
                 if (e.cancelled || e.time > Time.time)
                     continue;
-                if (e.target.m_Destroyed)
-                {
-                    e.cancelled = true;
-                    continue;
-                }
-                if (e.repeatRate > 0f)
-                    e.time += e.repeatRate;
-                else
-                    e.cancelled = true;
-                if (e.target.m_GameObject.activeInHierarchy)
+                e.cancelled = true;
+                if (!e.target.m_Destroyed && e.target.m_GameObject.activeInHierarchy)
                     EngineLoop.CallByName(e.target, e.methodName, null, false);
             }
             s_Entries.RemoveAll(e => e.cancelled);

@@ -23,8 +23,6 @@ namespace UnityEngine
     {
         static readonly object s_Lock = new object();
 
-        public static bool isDebugBuild { get { return true; } }
-
         static void Write(LogType type, string text, string condition)
         {
             lock (s_Lock)
@@ -32,8 +30,8 @@ namespace UnityEngine
                 string prefix = type == LogType.Log ? "" : "[" + type + "] ";
                 Console.Out.WriteLine(prefix + text);
                 Console.Out.Flush();
-                Application.RaiseLog(condition, type);
             }
+            Application.RaiseLog(condition, type);
         }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
@@ -91,11 +89,6 @@ namespace UnityEngine
         public static string ExtractStackTrace()
         {
             return new System.Diagnostics.StackTrace(1, true).ToString();
-        }
-
-        public static string ExtractStringFromException(object exception)
-        {
-            return exception == null ? "" : exception.ToString();
         }
     }
 

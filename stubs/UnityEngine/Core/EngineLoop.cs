@@ -260,7 +260,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 CoroutineScheduler.StopAll(mb);
-                InvokeScheduler.Cancel(mb, null);
+                InvokeScheduler.Cancel(mb);
                 if (mb.m_Awoken)
                     SendMessage(mb, "OnDestroy");
             }

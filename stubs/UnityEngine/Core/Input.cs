@@ -47,7 +47,6 @@ namespace UnityEngine
         static Touch[] s_Touches = new Touch[0];
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return false; } }
         public static Vector3 mousePosition { get; private set; }
 
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }

@@ -20,7 +20,7 @@ namespace UnityEngine.SceneManagement
 
         internal Scene(int handle) { m_Handle = handle; }
 
-        public int handle { get { return m_Handle; } }
+        internal int handle { get { return m_Handle; } }
 
         SceneManager.SceneData Data { get { return SceneManager.GetData(m_Handle); } }
 
@@ -28,7 +28,6 @@ namespace UnityEngine.SceneManagement
         public string path { get { return Data == null ? null : ""; } }
         public int buildIndex { get { return Data?.buildIndex ?? -1; } }
         public bool isLoaded { get { return Data != null && Data.loaded; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
 
         public bool IsValid() { return Data != null; }
 
@@ -134,27 +133,12 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { return s_Loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return s_BuildNames.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_Active.handle); }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData data = GetData(scene.handle);
-            if (data == null || !s_Loaded.Contains(data))
-                return false;
-            if (data != s_Active)
-            {
-                Scene old = GetActiveScene();
-                s_Active = data;
-                EngineLoop.Raise(activeSceneChanged, old, scene);
-            }
-            return true;
-        }
-
         public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index].handle); }
 
-        public static Scene GetSceneByName(string name)
+        static Scene GetSceneByName(string name)
         {
             foreach (SceneData data in s_Loaded)
                 if (data.name == name)

@@ -17,12 +17,6 @@ namespace UnityEngine
         Clamp = 1,
     }
 
-    public enum PlayMode
-    {
-        StopSameLayer = 0,
-        StopAll = 4,
-    }
-
     public class AnimationClip : Object
     {
         public float length;
@@ -47,7 +41,6 @@ namespace UnityEngine
         public string name { get; set; }
         public float speed { get; set; } = 1f;
         public float weight { get; set; }
-        public int layer { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length => clip != null ? clip.length : 0f;
 
@@ -112,7 +105,6 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
         AnimationClip m_Clip;
 
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
 
         public AnimationClip clip
@@ -163,9 +155,8 @@ namespace UnityEngine
 
         public bool Play() => m_Clip != null && Play(m_Clip.name);
 
-        public bool Play(PlayMode mode) => Play();
-
-        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+        // Stops the other states and plays this one (there is one layer here).
+        public bool Play(string animation)
         {
             AnimationState target = GetState(animation);
             if (target == null)
@@ -174,7 +165,7 @@ namespace UnityEngine
                 return false;
             }
             foreach (AnimationState state in states)
-                if (state != target && (mode == PlayMode.StopAll || state.layer == target.layer))
+                if (state != target)
                     state.enabled = false;
             target.Start();
             return true;
