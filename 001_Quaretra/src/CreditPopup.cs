@@ -2,6 +2,7 @@ using Ext.Async;
 using Ext.Collection.AntiGC;
 using Ext.Unity3D;
 using Mina;
+using Wrapper = Mina.Wrapper;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -56,6 +56,12 @@ namespace SEQ
             tempos[0].tickEnd = 0.0;
         }
 
+        /// <summary>The event at index, or null when there is none (the stand-in's sequences have no events).</summary>
+        public SEQEvent* GetEvent(int index)
+        {
+            return null;
+        }
+
         /// <summary>The tempo segment at index, or null when there is none.</summary>
         public SEQTempo* GetTempo(int index)
         {

@@ -30,6 +30,12 @@ namespace com.quaretra.project.ngui
             animation = includeChildren ? go.GetComponentInChildren<Animation>(true) : go.GetComponent<Animation>();
         }
 
+        /// <summary>True when the cache refers to a GameObject that exists (as `if (cache)` is written).</summary>
+        public static implicit operator bool(UICache cache)
+        {
+            return null != cache && cache.gameObject;
+        }
+
         public void Rebuild(bool includeChildren)
         {
             Rebuild(gameObject, includeChildren);

@@ -30,7 +30,7 @@ namespace Ext.Unity3D
         /// <summary>
         /// A random int in [0, max).
         /// </summary>
-        public static int Random(int max)
+        public static int Random(this int max)
         {
             return UnityEngine.Random.Range(0, max);
         }

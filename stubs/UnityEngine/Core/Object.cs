@@ -11,7 +11,7 @@ namespace UnityEngine
     public class Object
     {
         static int s_LastInstanceID;
-        readonly int m_InstanceID = Interlocked.Increment(ref s_LastInstanceID);
+        int m_InstanceID = Interlocked.Increment(ref s_LastInstanceID);
         string m_Name = "";
         internal bool m_Destroyed;
 
@@ -129,25 +129,19 @@ namespace UnityEngine
             if ((object)sourceGo == null && original is Component sourceComponent)
                 sourceGo = sourceComponent.m_GameObject;
 
+            // Assets (ScriptableObject, skins, textures...) are copied field by field.
             if ((object)sourceGo == null)
-            {
-                // Assets (ScriptableObject, skins, textures...): a field-by-field copy.
-                Object copy = (Object)original.MemberwiseCloneInternal();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+                return GameObjectCloner.CloneAsset(original);
 
-            GameObject cloneGo = GameObjectCloner.Clone(sourceGo, parent, worldSpace, keepWorldPose, out Dictionary<Object, Object> map);
+            GameObjectCloner.Clone(sourceGo, parent, worldSpace, keepWorldPose, out Dictionary<Object, Object> map);
             return map[original];
         }
 
-        internal object MemberwiseCloneInternal()
+        // A copy made by MemberwiseClone gets its own id and is alive.
+        internal void ResetIdentity()
         {
-            Object copy = (Object)MemberwiseClone();
-            typeof(Object).GetField("m_InstanceID", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(copy, Interlocked.Increment(ref s_LastInstanceID));
-            copy.m_Destroyed = false;
-            return copy;
+            m_InstanceID = Interlocked.Increment(ref s_LastInstanceID);
+            m_Destroyed = false;
         }
 
         // ---- find ----
@@ -179,10 +173,29 @@ namespace UnityEngine
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
-    /// <summary>Copies a GameObject hierarchy for Instantiate.</summary>
+    /// <summary>
+    /// The copying behind Instantiate. A GameObject is copied with its children and components; the components' fields
+    /// are copied (the game's scripts: only their serialized fields, as in the engine), references to objects inside
+    /// the copied hierarchy point at their copies, and nested serializable data (arrays, lists, [Serializable] and the
+    /// engine's own classes) is copied too; other references are shared. Event listeners are not copied.
+    /// </summary>
     static class GameObjectCloner
     {
         const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        static readonly MethodInfo s_MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        public static Object CloneAsset(Object original)
+        {
+            var map = new Dictionary<Object, Object>();
+            var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            Object copy = (Object)s_MemberwiseClone.Invoke(original, null);
+            copy.ResetIdentity();
+            map[original] = copy;
+            CopyAllFields(original, copy, typeof(Object), map, copies);
+            copy.name = original.name + "(Clone)";
+            return copy;
+        }
 
         public static GameObject Clone(GameObject source, Transform parent, bool worldSpace, bool keepWorldPose, out Dictionary<Object, Object> map)
         {
@@ -193,8 +206,9 @@ namespace UnityEngine
             GameObject root = CopyTree(source, null, map, pairs);
             root.name = source.name + "(Clone)";
 
+            var copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             foreach (var pair in pairs)
-                CopyFields(pair.Key, pair.Value, map);
+                CopyFields(pair.Key, pair.Value, map, copies);
 
             Transform rootTransform = root.m_Transform;
             if (keepWorldPose || worldSpace)
@@ -245,22 +259,28 @@ namespace UnityEngine
             return copy;
         }
 
-        static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
+        static bool IsEngineType(Type type) { return type.Assembly == typeof(Object).Assembly; }
+
+        static void CopyFields(Component source, Component target, Dictionary<Object, Object> map, Dictionary<object, object> copies)
         {
             for (Type type = source.GetType(); type != null && !IsEngineBase(type); type = type.BaseType)
             {
-                bool engineType = type.Assembly == typeof(Object).Assembly;
+                bool engineType = IsEngineType(type);
                 foreach (FieldInfo field in type.GetFields(FieldFlags))
                 {
-                    if (field.IsStatic || field.IsLiteral)
+                    if (field.IsLiteral || (!engineType && !IsSerialized(field)))
                         continue;
-                    // Game scripts keep only their serialized fields, as in the engine; the engine's own
-                    // components keep their whole state.
-                    if (!engineType && !IsSerialized(field))
-                        continue;
-                    field.SetValue(target, CopyValue(field.GetValue(source), map));
+                    field.SetValue(target, CopyValue(field.GetValue(source), map, copies));
                 }
             }
+        }
+
+        static void CopyAllFields(object source, object target, Type stopAt, Dictionary<Object, Object> map, Dictionary<object, object> copies)
+        {
+            for (Type type = source.GetType(); type != null && type != stopAt && type != typeof(object); type = type.BaseType)
+                foreach (FieldInfo field in type.GetFields(FieldFlags))
+                    if (!field.IsLiteral)
+                        field.SetValue(target, CopyValue(field.GetValue(source), map, copies));
         }
 
         static bool IsEngineBase(Type type)
@@ -268,6 +288,7 @@ namespace UnityEngine
             return type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component) || type == typeof(Object);
         }
 
+        // The engine's rule: public or [SerializeField], not [NonSerialized]/readonly, of a type it can keep.
         static bool IsSerialized(FieldInfo field)
         {
             if (field.IsInitOnly || field.IsNotSerialized)
@@ -275,38 +296,60 @@ namespace UnityEngine
             if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true))
                 return false;
             Type t = field.FieldType;
-            if (typeof(Delegate).IsAssignableFrom(t))
-                return false;
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.IsArray)
+            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || t.IsArray || typeof(Object).IsAssignableFrom(t))
                 return true;
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
                 return true;
+            return IsCopiedClass(t);
+        }
+
+        // Data classes that a copy gets its own instance of: the engine's and the game's [Serializable] ones.
+        static bool IsCopiedClass(Type t)
+        {
+            if (!t.IsClass || typeof(Delegate).IsAssignableFrom(t) || typeof(Object).IsAssignableFrom(t) || t == typeof(string))
+                return false;
+            if (IsEngineType(t))
+                return !typeof(YieldInstruction).IsAssignableFrom(t) && !typeof(IEnumerator).IsAssignableFrom(t) && !typeof(IDisposable).IsAssignableFrom(t);
+            if (t.Assembly == typeof(object).Assembly || (t.Namespace != null && t.Namespace.StartsWith("System", StringComparison.Ordinal)))
+                return false;
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        static object CopyValue(object value, Dictionary<Object, Object> map)
+        static object CopyValue(object value, Dictionary<Object, Object> map, Dictionary<object, object> copies)
         {
             if (value == null)
                 return null;
             if (value is Object obj)
                 return map.TryGetValue(obj, out Object mapped) ? mapped : obj;
-            if (value is Events.UnityEventBase unityEvent)
-                return Activator.CreateInstance(unityEvent.GetType());
+            Type type = value.GetType();
+            if (type.IsValueType || value is string)
+                return value;
+            if (copies.TryGetValue(value, out object done))
+                return done;
+            if (value is Events.UnityEventBase)
+                return copies[value] = Activator.CreateInstance(type);
             if (value is Array array && array.Rank == 1)
             {
                 Array copy = (Array)array.Clone();
+                copies[value] = copy;
                 for (int i = 0; i < copy.Length; i++)
-                    if (copy.GetValue(i) is Object element && map.TryGetValue(element, out Object mappedElement))
-                        copy.SetValue(mappedElement, i);
+                    copy.SetValue(CopyValue(copy.GetValue(i), map, copies), i);
                 return copy;
             }
-            Type type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(type);
+                copies[value] = list;
                 foreach (object element in (IList)value)
-                    list.Add(element is Object o && map.TryGetValue(o, out Object mappedElement) ? mappedElement : element);
+                    list.Add(CopyValue(element, map, copies));
                 return list;
+            }
+            if (IsCopiedClass(type))
+            {
+                object copy = s_MemberwiseClone.Invoke(value, null);
+                copies[value] = copy;
+                CopyAllFields(value, copy, typeof(object), map, copies);
+                return copy;
             }
             return value;
         }

@@ -34,16 +34,10 @@ namespace UnityEngine.SceneManagement
         public GameObject[] GetRootGameObjects()
         {
             var roots = new List<GameObject>();
-            GetRootGameObjects(roots);
-            return roots.ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
             foreach (GameObject go in EngineLoop.GameObjects)
                 if (!go.m_Destroyed && (object)go.m_Transform.m_Parent == null && go.m_SceneHandle == m_Handle)
-                    rootGameObjects.Add(go);
+                    roots.Add(go);
+            return roots.ToArray();
         }
 
         public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
