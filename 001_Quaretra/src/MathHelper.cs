@@ -5,7 +5,7 @@ public static class MathHelper
 	/// <summary>
 	/// Progress target for a step of a timed progress bar (the loading screen): the bar moves from
 	/// prev towards target as the time since startTime fills duration, reaching target once
-	/// duration has passed. Quick steps so cannot run the bar ahead of the time.
+	/// duration has passed, so quick steps cannot run the bar ahead of the time.
 	/// </summary>
 	public static float CalculateATS(float startTime, float duration, float target, float prev)
 	{

@@ -150,10 +150,7 @@ namespace UnityEngine
         {
             var all = new List<Component>();
             Collect(includeInactive, all, false);
-            Component[] found = all.FindAll(type.IsInstanceOfType).ToArray();
-            Array array = Array.CreateInstance(type.IsSubclassOf(typeof(Component)) ? type : typeof(Component), found.Length);
-            Array.Copy(found, array, found.Length);
-            return array as Component[] ?? found;
+            return all.FindAll(type.IsInstanceOfType).ToArray();
         }
 
         // Depth first, this object first; inactive objects (and their children) only when asked.
