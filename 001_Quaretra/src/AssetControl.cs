@@ -815,9 +815,10 @@ namespace Quaretra
                         string temp             = null;
                         byte[] buff = ret.Value.Bytes;
                         short head = System.BitConverter.ToInt16(buff, 0);
-                        // A body whose first two bytes read as 8075 is decompressed as GZip. Any
-                        // other body is read as UTF-8 text, so the server may send either form.
-                        if (head == 8075)
+                        // A body starting with the GZip magic bytes 1F 8B (0x8B1F read little-endian)
+                        // is decompressed as GZip. Any other body is read as UTF-8 text, so the server
+                        // may send either form.
+                        if (head == unchecked((short)0x8B1F))
                         {
                             GZipCompressor.Decompress(buff, ref temp);
                         }
@@ -1215,7 +1216,7 @@ namespace Quaretra
                     short head = System.BitConverter.ToInt16(buff, 0);
                     // Handles both GZip and plain cache files. The code below writes the cache as
                     // plain encrypted text.
-                    if (head == 8075)
+                    if (head == unchecked((short)0x8B1F))
                     {
                         GZipCompressor.Decompress(buff, ref content);
                     }
