@@ -1119,6 +1119,9 @@ namespace Quaretra
                     catch(Exception)
                     {
                     }
+                    // On .NET a decryptor that failed keeps the bad table's last block and spoils the next table.
+                    if(decryptedString == null)
+                        OpenStorageDecryptTransform         = CipherSimple.createDecryptor();
 
                     if(decryptedString != null)
                     {

@@ -1,0 +1,242 @@
+using System;
+using Mina.Wrapper;
+using Quaretra;
+using Quaretra.Network;
+using Quaretra.Network.Model.Asset;
+using Quaretra.Network.Storage;
+using UnityEngine;
+using Xunit;
+using Record = Quaretra.Network.Model.Entity.Record;
+
+namespace Tests
+{
+    // Scores and records, unlock rules, result counts, sound settings, the input filter and deep links.
+    public class RuleJobTests : JobTest
+    {
+        // The scene requests of deep links; the notice banner the Application scene holds is paused by each scene.
+        static void OpenScenes()
+        {
+            new GameObject("ServerNotice").AddComponent<ServerNotice>();
+            SceneControl.Open();
+        }
+
+        [Fact]
+        public void StageStatusGivesTheStarsAndAPlayResultRaisesTheRecord()
+        {
+            Connect("'Game.getStageStatus':{'result':{'musicList':[{'musicID':1,'normalHighscore':500,'normalScoreGrade':0," +
+                    "                                               'updatedAt':5000,'count':3}]}}");
+            int result = 0;
+            GameControl.GetStageStatus(code => result = code);
+            Until(() => result != 0);
+            Assert.Equal(1000, result);
+            Assert.Equal(1, GameControl.StarCountAll);
+            Assert.Equal(1, GameControl.GetRecordStar(1, Difficult.NORMAL));
+
+            // What IngameScene does with a three-star normal clear without a miss (its clock is behind the record).
+            ScoreGrade grade = GameControl.ToScoreGrade(3, Difficult.NORMAL).Value;
+            Assert.True(GameControl.SetRecord_ForClient(1, 900, 4000, null, grade, null, false, true, false));
+
+            Record record = GameControl.GetRecord(1);
+            Assert.Equal((900, 5001L, 4), (record.normalHighscore, record.updatedAt, record.count));
+            Assert.Equal(3, GameControl.GetRecordStar(1, Difficult.NORMAL));
+            Assert.True(GameControl.GetRecordPerfect(1, Difficult.NORMAL));
+            Assert.Equal(0, GameControl.GetRecordStar(1, Difficult.HARD));
+        }
+
+        [Fact]
+        public void ReplaysOnlyEverRaiseTheRecordAndStarsMapOneToThree()
+        {
+            Storage<short, Record>.Open(null, v => v.musicID);
+            Assert.True(GameControl.SetRecord_ForClient(2, 700, 100, ScoreGrade.TWO_STAR, null, null, true, false, false));
+            Assert.False(GameControl.SetRecord_ForClient(2, 600, 200, ScoreGrade.ONE_STAR, null, null, false, false, false));
+
+            Record record = GameControl.GetRecord(2);
+            Assert.Equal((700, 100L, 2), (record.easyHighscore, record.updatedAt, record.count));
+            Assert.Equal(ScoreGrade.TWO_STAR, record.easyScoreGrade);
+            Assert.True(record.easyAllPerfect);
+
+            Assert.Null(GameControl.ToScoreGrade(0, Difficult.HARD));
+            Assert.Null(GameControl.ToScoreGrade(4, Difficult.EASY));
+            Assert.Equal(ScoreGrade.ONE_STAR, GameControl.ToScoreGrade(1, Difficult.HARD));
+            Assert.Equal(0, GameControl.ParseStar(null));
+            Assert.Equal(2, GameControl.ParseStar(ScoreGrade.TWO_STAR));
+        }
+
+        [Fact]
+        public void MusicUnlocksInDisplayOrderByStarsOnTheMusicBeforeOrByBuyingIt()
+        {
+            Table<short, AlbumData>("[{'code':1}]", v => v.code);
+            Table<short, MusicData>("[{'code':1,'albumCode':1,'orderIndex':0,'seqNormal':'a'}," +
+                                    " {'code':2,'albumCode':1,'orderIndex':1,'isLocked':true,'seqNormal':'b'}," +
+                                    " {'code':3,'albumCode':1,'orderIndex':2,'isLocked':true,'seqNormal':'c'}]", v => v.code);
+            AlbumDataWrapper.Open();
+            MusicDataWrapper.Open();
+            SelectMusicControl.Open();
+            SelectMusicControl.UpdateDisplayList(1, Difficult.NORMAL);
+            Storage<short, Record>.Open(null, v => v.musicID);
+            MusicDataWrapper.Data first = MusicDataWrapper.GetData(1), second = MusicDataWrapper.GetData(2), third = MusicDataWrapper.GetData(3);
+
+            Assert.False(GameControl.isLock(first, Difficult.NORMAL));
+            Assert.True(GameControl.isLock(second, Difficult.NORMAL));
+
+            GameControl.SetRecord_ForClient(1, 100, 1, null, ScoreGrade.ONE_STAR, null, false, false, false);
+            Assert.False(GameControl.isLock(second, Difficult.NORMAL));
+            Assert.True(GameControl.isLock(second, Difficult.EASY));
+            Assert.True(GameControl.isLock(third, Difficult.NORMAL));
+            Assert.False(GameControl.IsUnlock(third));
+
+            GameControl.SetForceUnlock_Client(3);
+            Assert.False(GameControl.isLock(third, Difficult.NORMAL));
+            Assert.True(GameControl.IsUnlock(third));
+
+            // Cleared: not flagged locked, or graded on this difficulty or a harder one.
+            Assert.True(GameControl.IsCleared(first, Difficult.HARD));
+            Assert.False(GameControl.IsCleared(second, Difficult.EASY));
+            GameControl.SetRecord_ForClient(2, 100, 2, null, ScoreGrade.ONE_STAR, null, false, false, false);
+            Assert.True(GameControl.IsCleared(second, Difficult.EASY));
+            Assert.True(GameControl.IsCleared(second, Difficult.NORMAL));
+            Assert.False(GameControl.IsCleared(second, Difficult.HARD));
+        }
+
+        [Fact]
+        public void ResultNotesCountEachJudgementAndGoBackToJudgementOrderWhenCleared()
+        {
+            ResultControl.Open();
+            // What ResultScene.InitNote does with a play's counts: the bars are ranked by count.
+            var notes = ResultControl.NoteList;
+            notes[(int)ResultControl.NOTE_TYPE.SuperPerfect].Count = 5;
+            notes[(int)ResultControl.NOTE_TYPE.Perfect].Count = 40;
+            notes[(int)ResultControl.NOTE_TYPE.Good].Count = 3;
+            notes[(int)ResultControl.NOTE_TYPE.Miss].Count = 9;
+            notes.Sort((l, r) => r.Count.CompareTo(l.Count));
+            Assert.Equal((int)ResultControl.NOTE_TYPE.Perfect, notes[0].Index);
+
+            ResultControl.ClearNoteList();
+            for (int i = 0; i < (int)ResultControl.NOTE_TYPE.MaxNum; ++i)
+                Assert.Equal((i, 0, false), (notes[i].Index, notes[i].Count, notes[i].IsBest));
+            ResultControl.Close();
+            Assert.Null(ResultControl.NoteList);
+        }
+
+        [Fact]
+        public void SoundSwitchesSurviveARestartAndStartOnWhenNeverSet()
+        {
+            SoundControl.Open();
+            Assert.True(BgmPlayer.isBGM && BgmPlayer.isEffectSound);
+
+            // The game-setting switches: music off through SetBGM, effects off as GameSettingPresenter.OnEffectSound.
+            SoundControl.SetBGM(false);
+            SoundControl.EffectSound = 0;
+            BgmPlayer.isEffectSound = false;
+            Application.Quit();
+
+            EngineLoop.Reset();
+            BgmPlayer.isBGM = BgmPlayer.isEffectSound = true;
+            SoundControl.Open();
+            Assert.False(BgmPlayer.isBGM);
+            Assert.False(BgmPlayer.isEffectSound);
+            Assert.False(SoundControl.isBGM || SoundControl.isEffectSound);
+        }
+
+        [Fact]
+        public void InputKeepsOnlyCharactersInsideTheAllowedRanges()
+        {
+            Table<short, InputCharRangeData>("[{'code':1,'min':'0030','max':'0039'},{'code':2,'min':'AC00','max':'D7A3'}]", v => v.code);
+            InputControl.Open();
+
+            Assert.Equal("1가9", InputControl.Filtering("a1가/!9:"));
+            Assert.Equal("", InputControl.Filtering(""));
+            Assert.True(InputControl.IsVaild(0xD7A3));
+            Assert.False(InputControl.IsVaild(0xD7A4));
+            InputControl.Close();
+            Assert.True(InputControl.IsVaild('a'));
+        }
+
+        [Fact]
+        public void StoreLinkOpensTheStoreSceneOnTheTabItNames()
+        {
+            foreach (Action open in new Action[] {
+                () => { Table<short, RecommendStoreData>("[]", v => v.code); RecommendStoreDataWrapper.Open(); },
+                () => { Table<short, DiamondStoreData>("[]", v => v.code); DiamondStoreDataWrapper.Open(); },
+                () => { Table<short, RhythmPointStoreData>("[]", v => v.code); RhythmPointStoreDataWrapper.Open(); },
+                () => { Table<short, HeadphoneStoreData>("[]", v => v.code); HeadphoneStoreDataWrapper.Open(); },
+                () => { Table<short, CardStoreData>("[]", v => v.code); CardStoreDataWrapper.Open(); },
+                () => { Table<short, RubyStoreData>("[]", v => v.code); RubyStoreDataWrapper.Open(); } })
+                open();
+            OpenScenes();
+
+            UriExecuteControl.OpenUri(new Uri("ss://store?type=cardPack"));
+            Assert.Equal((SceneControl.SCENE_TYPE.Store, StoreScene.TYPE.CardPack), (SceneControl.SceneId, StoreControl.TabType));
+            Assert.NotNull(SceneControl.AsyncManager);
+
+            OpenScenes();
+            UriExecuteControl.OpenUri(new Uri("ss://store"));
+            Assert.Equal((SceneControl.SCENE_TYPE.Store, StoreScene.TYPE.Diamond), (SceneControl.SceneId, StoreControl.TabType));
+        }
+
+        [Fact]
+        public void SelectMusicLinkForcesTheAlbumAndDifficultyItNames()
+        {
+            Table<short, AlbumData>("[]", v => v.code);
+            AlbumDataWrapper.Open();
+            OpenScenes();
+            GameControl.ForceSelectedMusicCode = 5;
+
+            UriExecuteControl.OpenUri(new Uri("ss://selectMusic?album=3&difficult=2"));
+
+            Assert.Equal(SceneControl.SCENE_TYPE.SelectMusic, SceneControl.SceneId);
+            Assert.NotNull(SceneControl.AsyncManager);
+            Assert.Equal(((short)3, (short)2, (short)-1), (GameControl.ForceSelectedAlbumCode, GameControl.ForceSelectDifficult, GameControl.ForceSelectedMusicCode));
+        }
+
+        [Fact]
+        public void PopupLinkShowsTheLocalizedNoticeAndReportsTheAnswer()
+        {
+            Table<long, LocaleData>("[{'code':501,'koKR':'Event','enUS':'Event'},{'code':502,'koKR':'Come back','enUS':'Come back'}]", v => v.code64);
+            new GameObject("Popup_Notice_1Btn").AddComponent<MessagePopup>();
+            bool? answer = null;
+
+            UriExecuteControl.OpenUri(new Uri("ss://popup1?icon=i&title=501&msg=502&btnok=x"), ok => answer = ok);
+
+            var param = (MessagePopup.Param)Popup.Focused.GetParam();
+            Assert.Equal(("Event", "Come back", ""), (param.title, param.message, param.btnOkText));
+            Popup.Focused.Ok();
+            Assert.True(answer);
+        }
+
+        [Fact]
+        public void BgmLinkSwitchesMusicOnlyAfterAWebPageHeldIt()
+        {
+            SoundControl.SetBGM(true);
+            SoundControl.BeforeBGM = false;
+            UriExecuteControl.OpenUri(new Uri("ss://bgm?play=false"));
+            Assert.True(SoundControl.isBGM);
+
+            SoundControl.BeforeBGM = true;
+            UriExecuteControl.OpenUri(new Uri("ss://bgm?play=false"));
+            Assert.False(SoundControl.isBGM);
+            Assert.False(BgmPlayer.isBGM);
+        }
+
+        [Fact]
+        public void SchemeRewardAsksWithTheLinkHostAsKeyAndForgetsTheLink()
+        {
+            Connect();
+            Client.userObjectId = 7;
+            Client.accessToken = "token";
+            var receiver = new GameObject("SchemeReceiver").AddComponent<URLSchemeReceiver>();
+
+            receiver.Receive("no link");
+            URLSchemeReward.GiveURLSchemeRewardIfNeeded();
+            RunFrames(30);
+            Assert.Empty(Sent);
+            Assert.Equal("no link", receiver.received);
+
+            receiver.Receive("ss://reward-key-9?from=mail");
+            URLSchemeReward.GiveURLSchemeRewardIfNeeded();
+            Until(() => receiver.received == null);
+            Assert.Equal("Home.takeURLSchemeReward", Sent[0].request.clazz + "." + Sent[0].request.method);
+            Assert.Equal(new object[] { 7L, "token", "reward-key-9" }, Sent[0].request.paramz);
+        }
+    }
+}
