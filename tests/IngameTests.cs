@@ -16,20 +16,6 @@ namespace Tests
     // The in-game core: the score of a play, long notes, and a view shown from its Param.
     public class IngameTests : GameTest
     {
-        static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         // The play view as the in-game scene holds it, woken up (Awake sets the judgement rates and counters),
         // with the chart's fever table that the loading step hands over.
         static IngameView MakeView(int playNoteCount)

@@ -47,17 +47,20 @@ namespace Tests
                 aes.Mode = CipherMode.ECB;
                 aes.Padding = PaddingMode.PKCS7;
                 aes.Key = Encoding.UTF8.GetBytes(key);
-                byte[] text = Encoding.ASCII.GetBytes(Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(json, 0, json.Length)));
-                var output = new MemoryStream();
-                using (var gzip = new GZipStream(output, CompressionMode.Compress))
-                    gzip.Write(text, 0, text.Length);
-                return output.ToArray();
+                return Gzip(Encoding.ASCII.GetBytes(Convert.ToBase64String(aes.CreateEncryptor().TransformFinalBlock(json, 0, json.Length))));
             }
+        }
+
+        static byte[] Gzip(byte[] data)
+        {
+            var output = new MemoryStream();
+            using (var gzip = new GZipStream(output, CompressionMode.Compress))
+                gzip.Write(data, 0, data.Length);
+            return output.ToArray();
         }
 
         /// <summary>
         /// Serves common.ver and the bundle list naming each table (sheet, version); rows that are not bytes are packed.
-        /// The bundle list goes out as plain JSON: the client's gzip check never recognises gzip.
         /// </summary>
         protected void ServeAssets(int assetVersion, params (string sheet, int version, object rows)[] tables)
         {
@@ -69,7 +72,7 @@ namespace Tests
                 bundle.Add(new JObject { ["sheet"] = table.sheet, ["version"] = table.version, ["encryptName"] = name });
                 ServeFile(Cdn, Bucket + "asset/" + name + ".json.gz", table.rows as byte[] ?? Pack(table.rows));
             }
-            ServeFile(Cdn, Bucket + "bundle/common.json.gz", bundle.ToString());
+            ServeFile(Cdn, Bucket + "bundle/common.json.gz", Gzip(Encoding.UTF8.GetBytes(bundle.ToString())));
         }
 
         /// <summary>Runs AssetControl.Open as the title scene does, until it settles; returns the states seen in order.</summary>

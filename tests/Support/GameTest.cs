@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using StandInServer;
 using UnityEngine;
@@ -80,6 +81,29 @@ namespace Tests
                 Thread.Sleep(1);
             }
             return condition();
+        }
+
+        /// <summary>Sets a serialized field, as a prefab or scene would fill it.</summary>
+        protected static void Set(object target, string field, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>A child object with one component, as a prefab's part.</summary>
+        protected static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
         }
 
         protected static void RunFrames(int count)
