@@ -162,7 +162,7 @@ namespace Quaretra
                 this.data = data;
                 
                 // The lookup runs while Map is still being filled, so a link to an entry that is
-                // not yet added gives null.
+                // not yet added gives null here and is resolved when NextData is read.
                 NextData = AchievementDataWrapper.GetData(this.data.achievementLink);
                 
                 MissionData = MissionDataWrapper.GetData(this.data.conditionCode);
@@ -181,7 +181,20 @@ namespace Quaretra
             /// </summary>
             public short Index { get { return data.index; } }
 
-            public Data NextData { get; private set; }
+            private Data nextData;
+
+            public Data NextData
+            {
+                get
+                {
+                    if (null == nextData)
+                    {
+                        nextData = AchievementDataWrapper.GetData(this.data.achievementLink);
+                    }
+                    return nextData;
+                }
+                private set { nextData = value; }
+            }
             
             /// <summary>
             /// 실제 이름.
