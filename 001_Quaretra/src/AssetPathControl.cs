@@ -147,6 +147,11 @@ namespace Quaretra
                 sbPath.Replace("http:/", "http://");
             }
 
+            if (sbPath.ToString().Contains("https://") == false)
+            {
+                sbPath.Replace("https:/", "https://");
+            }
+
             return sbPath.ToString();
         }
 
