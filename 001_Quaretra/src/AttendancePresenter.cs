@@ -39,9 +39,9 @@ namespace Quaretra {
                     switch (result) {
                         case 1000:
                             AttendanceControl.AttendanceItem currentAttendanceItem = AttendanceControl.Find(now.Day);
-                            // If today has no entry or its reward is already taken, the presenter
-                            // closes without showing anything.
-                            if ((currentAttendanceItem != null) && !currentAttendanceItem.IsTakeReward) {
+                            // Unless forced, if today has no entry or its reward is already taken,
+                            // the presenter closes without showing anything.
+                            if (param.forceOpened || ((currentAttendanceItem != null) && !currentAttendanceItem.IsTakeReward)) {
                                 OpenAttendancePopup();
                             }
                             else {
@@ -86,7 +86,7 @@ namespace Quaretra {
             // only after all of them are loaded.
             for (int i = 0, n = AttendanceConsecutiveDataWrapper.DisplayList.Count; i < n; i++) {
                 AttendanceConsecutiveDataWrapper.Data data = AttendanceConsecutiveDataWrapper.DisplayList[i];
-                if (data != null) {
+                if ((data != null) && (data.Product != null)) {
                     PreloadControl.AddDownloadPath("Attendance", data.Product.IconPath);
                 }
             }
