@@ -212,6 +212,18 @@ namespace Tests
             Assert.Equal(new short[] { 2, 1 }, HeadphoneStoreDataWrapper.DisplayList.Select(data => data.Code).ToArray());
         }
 
+        [Fact]
+        public void LobbyBackgroundsAreEmptyWhenNoneIsInItsTerm()
+        {
+            // One background whose term has not begun yet (2100), so none is current.
+            var rows = JsonConvert.DeserializeObject<BackgroundData[]>("[{\"code\":1,\"group\":1,\"image\":\"bg.png\",\"startAt\":4102444800000,\"endAt\":null}]");
+            Storage<short, BackgroundData>.Open(rows, row => row.code, "Asset");
+            BackgroundDataWrapper.Open();
+
+            Assert.Empty(BackgroundDataWrapper.GetImagePathList());
+            Assert.Null(BackgroundDataWrapper.GetImagePath());
+        }
+
         // ---- popups ----
 
         // A notice popup as its prefab would make it (title, one message line, OK button), not yet woken.

@@ -88,9 +88,9 @@ namespace Quaretra {
 				// are taken into account.
 				UpdateDisplayList();
 				// Random.Range with ints excludes the upper bound, giving a valid index; with no
-				// current background the indexer throws.
+				// current background null is returned.
 				int index = UnityEngine.Random.Range(0, DisplayList.Count);
-				Data data = DisplayList[index];
+				Data data = DisplayList.Count > 0 ? DisplayList[index] : null;
 				if(data != null){
 					return data.ImagePath;
 				}
@@ -102,6 +102,9 @@ namespace Quaretra {
 			if(IsOpened){
 				UpdateDisplayList();
 				List<DownloadPath> list = new List<DownloadPath>();
+				if(DisplayList.Count == 0){
+					return list;
+				}
 				// One background is picked at random and every current background in its group is
 				// returned, the pick included.
 				Data singleData = DisplayList[UnityEngine.Random.Range(0, DisplayList.Count)];
