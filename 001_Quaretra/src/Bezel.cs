@@ -16,8 +16,8 @@ namespace Quaretra {
 		[SerializeField] protected	UnityEngine.UI.Image	right =  null;
 		[SerializeField] protected	UnityEngine.UI.Image	bottom =  null;
 		/// <summary>
-		/// Reference screen rect in UI units; yMax is above yMin, so height is negative unless both
-		/// ratios below use the same sign.
+		/// Reference screen rect in UI units; yMax is above yMin, so height is negative and the
+		/// sizing below uses its magnitude.
 		/// </summary>
 		[SerializeField] protected  Rect	screenSize = Rect.MinMaxRect(-320.0f, + 240.0f, +320.0f, -240.0f);
 		[SerializeField] protected	int 	bezelMinSize = 1000;
@@ -111,10 +111,12 @@ namespace Quaretra {
 		{
 			float winSize = Screen.width;
 			float hgtSize = Screen.height;
+			float refW = Mathf.Abs( this.screenSize.width );
+			float refH = Mathf.Abs( this.screenSize.height );
 			// Example: a 1920x1080 screen gives winRate 1.78; the default 640 by -480 rect gives
-			// refRate -1.33.
+			// refRate 1.33.
 			float winRate = winSize / hgtSize;
-			float refRate = this.screenSize.width / this.screenSize.height;
+			float refRate = refW / refH;
 			// True means the device is wider than the reference, so the spare space is at the
 			// sides.
 			bool isLease  = refRate < winRate ? true : false;
@@ -136,16 +138,16 @@ namespace Quaretra {
 				// Flipped to height over width so that factor stays the excess of the device ratio
 				// over the reference on the long axis.
 				winRate = hgtSize/winSize;
-				refRate = this.screenSize.height/this.screenSize.width;
+				refRate = refH/refW;
 			}
 
 			// Half the excess, because the spare space is split between two opposite bars.
 			float factor = (winRate - refRate)*0.5f;
 			// Bar thickness in UI units, padded by 4 and never under 10 so a near-exact fit still
 			// leaves a visible seam cover.
-			bezelMinSize = (int)Mathf.Max( (isLease ? this.screenSize.height : this.screenSize.width)*factor + 4.0f, 10.0f ); 
+			bezelMinSize = (int)Mathf.Max( (isLease ? refH : refW)*factor + 4.0f, 10.0f ); 
 			// Bar length spans the full reference side plus 4 to close the corners.
-			bezelMaxSize = (int)(isLease ? this.screenSize.height : this.screenSize.width) + 4;
+			bezelMaxSize = (int)(isLease ? refH : refW) + 4;
 
 			DoUpdate();
 		}
