@@ -228,10 +228,11 @@ namespace Quaretra
 
         private void RefreshReward(Param p)
         {
-            // With no download path the reward block is not hidden either, so a cell reused from a
-            // rewarded day keeps the old icon visible.
+            // With no download path the reward block is hidden, so a cell reused from a
+            // rewarded day does not keep the old icon visible.
             if (p.iconDownloadPath == null)
             {
+                this.reward.gameObject.SetActive(false);
                 return;
             }
 
