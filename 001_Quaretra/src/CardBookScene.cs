@@ -207,12 +207,12 @@ namespace Quaretra
         }
         param.normalCardParams = GetCardParam(selectArtist.GetSlotList(CardType.Normal));
         param.normalHeader = LocaleControl.GetString(30600007);
-        // The prism list is filled from the Sign slots and the signature list from the Prism
+        // The prism list is filled from the Prism slots and the signature list from the Sign
         // slots, under headers 30600008 and 30600009.
-        param.prismCardParams = GetCardParam(selectArtist.GetSlotList(CardType.Sign));
+        param.prismCardParams = GetCardParam(selectArtist.GetSlotList(CardType.Prism));
         param.prismHeader = LocaleControl.GetString(30600008);
         param.signatureHeader = LocaleControl.GetString(30600009);
-        param.signatureCardParams = GetCardParam(selectArtist.GetSlotList(CardType.Prism));
+        param.signatureCardParams = GetCardParam(selectArtist.GetSlotList(CardType.Sign));
         sceneView.ShowDetailLayout(LocaleControl.GetString(30600013));
         sceneView.DetailView.Refresh(param, isFirst);
       }
@@ -335,8 +335,14 @@ namespace Quaretra
       CardBookAlbum selectAlbum = selectedAlbum;
       if (selectAlbum != null) {
         CardBookTheme selectTheme = selectAlbum.ThemeList[selectedThemeIndex];
-        // selectedArtistIndex carries over to the new theme, so the new theme needs at least that
-        // many artists.
+        // selectedArtistIndex carries over to the new theme; when the new theme has fewer artists
+        // it starts again at the first one, whose toggle is switched on as Back does.
+        if (selectedArtistIndex >= selectTheme.ArtistList.Count) {
+          selectedArtistIndex = 0;
+          isDetailBack = true;
+          sceneView.DetailView.OnResetToggle();
+          isDetailBack = false;
+        }
         CardBookArtist selectArtist = selectTheme.ArtistList[selectedArtistIndex];
         if (selectArtist != null) {
           selectArtist.HideNew();
