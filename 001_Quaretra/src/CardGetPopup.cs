@@ -191,12 +191,18 @@ namespace Quaretra
 
             specialCard.CachedGameObject.SetActive(false);
 
-            // A random comparer breaks the consistency List.Sort expects, so repeating it several
-            // times is what mixes the order. With shuffleCount 0 the cards keep the caller's
+            // Each pass swaps every card with a random card at or before its position, repeated
+            // shuffleCount times. With shuffleCount 0 the cards keep the caller's
             // order.
             for (int i = 0; i < shuffleCount; i++)
             {
-                param.unitParams.Sort((l, r) => UnityEngine.Random.Range(-1, 2));
+                for (int j = param.unitParams.Count - 1; j > 0; j--)
+                {
+                    int k = UnityEngine.Random.Range(0, j + 1);
+                    var tmp = param.unitParams[j];
+                    param.unitParams[j] = param.unitParams[k];
+                    param.unitParams[k] = tmp;
+                }
             }
 
             // Highest previous grade among the cards, passed to the pack animation. Null entries
