@@ -202,7 +202,10 @@ namespace Quaretra
             if (now.CompareTo(endTime) == 1)
                 yield break;
 
-            // If infoData is null this loop never yields.
+            // Without pack info there is nothing to count down for.
+            if (infoData == null)
+                yield break;
+
             while (true)
             {
                 if (infoData != null)
