@@ -212,9 +212,9 @@ namespace Quaretra
 								StoreControl.SetStoreTabType(StoreScene.TYPE.Diamond);
 								SceneControl.OpenScene(SceneControl.SCENE_TYPE.Store);
 							}
-							// Runs on both choices of the shortage popup, so the caller always
-							// gets false here, including after moving to the store.
-							if (null != callback) callback(false);
+							// Runs only when the player stays, so the caller gets false and the
+							// closed input popup is not touched after moving to the store.
+							else if (null != callback) callback(false);
 						});
 					}
 				}
