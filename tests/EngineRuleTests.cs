@@ -86,6 +86,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AFadeStartedByAFadesCallbackRunsToItsOwnCallback()
+        {
+            var fade = new GameObject("Fade").AddComponent<Fade>();
+            Set(fade, "fill", Child<SpriteRenderer>(fade.gameObject, "fill"));
+            bool done = false;
+
+            Fade.In(Color.black, 0f, () => Fade.Out(Color.black, 0.5f, () => done = true));
+            Assert.Equal(Fade.STATE.FadeOut, Fade.State);
+
+            RunFrames(60);
+            Assert.True(done);
+            Fade.Close();
+            Fade.Purge();
+        }
+
+        [Fact]
         public void PlaySettingsSavedOnQuitAreReadBackAfterARestart()
         {
             NotificationControl.Close();

@@ -113,12 +113,13 @@ namespace Quaretra {
 		static public void Complete()
 		{
 			// State is cleared before the callback so the callback can start a new fade; the
-			// callback is then cleared after, which drops one set by that new fade.
+			// callback is cleared before it runs, so one set by that new fade is kept.
 			Fade.Stop();
-			if( Callback != null )
+			var callback = Callback;
+			Callback = null;
+			if( callback != null )
 			{
-				Callback();
-				Callback = null;
+				callback();
 			}
 		}
 
@@ -145,9 +146,9 @@ namespace Quaretra {
 				var state = Fade.State;
 				Fade.Complete();
 				
-				if( state == STATE.FadeIn ) {
-					// Close skips the hide when the callback has already started a new fade, since
-					// State is then reset too.
+				if( state == STATE.FadeIn && Fade.State == STATE.None ) {
+					// Skipped when the callback has already started a new fade (State is no longer
+					// None), so that fade is not cancelled.
 					Fade.Close();
 				}
 			}
