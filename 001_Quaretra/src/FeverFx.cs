@@ -186,6 +186,17 @@ namespace Quaretra
                         IsFadeOut = false;
                     }
                 }
+                else
+                {
+                    // No fade requested: stop any running fade and show the backgrounds at once.
+                    FadeTimeStart = FadeTimeLength = 0.0f;
+                    ColorBgsColor.ForceAlpha = 1.0f;
+                    if (IngameView.EnableRaveParticle &&
+                        this.Particle != null)
+                    {
+                        this.Particle.ForceAlpha = 1.0f;
+                    }
+                }
             }
         }
 
