@@ -63,6 +63,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AFirstPlayRecordIsFoundAsTheBestAndMostPlayedMusic()
+        {
+            Storage<short, Record>.Open(null, v => v.musicID);
+            GameControl.SetRecord_ForClient(7, 800, 100, null, ScoreGrade.ONE_STAR, null, false, false, false);
+
+            int score = 0, code = 0, count = 0, playedCode = 0;
+            GameControl.BestScoreMusic(ref score, ref code);
+            GameControl.MostPlayMusic(ref count, ref playedCode);
+            Assert.Equal((800, 7), (score, code));
+            Assert.Equal((1, 7), (count, playedCode));
+        }
+
+        [Fact]
         public void MusicUnlocksInDisplayOrderByStarsOnTheMusicBeforeOrByBuyingIt()
         {
             Table<short, AlbumData>("[{'code':1}]", v => v.code);

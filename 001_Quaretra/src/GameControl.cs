@@ -803,6 +803,8 @@ namespace Quaretra
             {
                 rec = new Record();
 
+                rec.musicID = musicCode;
+
                 if (easyGrade != null)
                 {
                     rec.easyHighscore = score;
