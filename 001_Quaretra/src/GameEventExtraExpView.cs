@@ -20,6 +20,9 @@ namespace Quaretra
         /// <summary>終了時間</summary>
         [SerializeField] private Text remainingTime;
 
+        /// <summary>Refresh回数</summary>
+        private int refreshCount;
+
         /// <summary>
         /// Settings for one Refresh; the time functions are read again every frame by the
         /// countdown.
@@ -50,6 +53,7 @@ namespace Quaretra
         ///<summary>更新</summary>
         public void Refresh(Param p)
         {
+            refreshCount++;
             if(p != null)
             {
                 // Showing follows isOpen; a null Param hides the view.
@@ -59,12 +63,13 @@ namespace Quaretra
                 {
                     exp.sprite = expSprites.GetSprite(p.spriteIndex);
 
-                    // The countdown starts only while time remains; each Refresh with time left
-                    // starts one more task.
+                    // The countdown starts only while time remains; a later Refresh ends the
+                    // earlier task.
                     if(p.nowFunc() < p.closeTimeFunc())
                     {
-                        // The task cancels itself once this component is destroyed.
-                        var sig = new CancellableSignal(() => this == null);
+                        // The task cancels itself once this component is destroyed or Refresh runs again.
+                        var count = refreshCount;
+                        var sig = new CancellableSignal(() => this == null || count != refreshCount);
                         CoroutineTaskManager.AddTask(RemainingTimeTask(sig, p));
                     }
                 }
