@@ -447,7 +447,8 @@ namespace Quaretra
                         else
                         {
                             popup.Show();
-                            GameControl.IsBluetooth = isOn;
+                            GameControl.IsBluetooth = !isOn;
+                            popup.Refresh();
                         }
                     });
             }
