@@ -5,8 +5,8 @@ using UnityEngine;
 
 namespace Quaretra{
 /// <summary>
-/// Google sign-in wrapper. Sign-in state is taken from the cached user and not from the SDK, so it
-/// stays "signed in" after SignOut until another sign-in replaces the user.
+/// Google sign-in wrapper. Sign-in state is taken from the cached user and not from the SDK, and
+/// SignOut and OnDisconnect replace the cached user with an empty one.
 /// </summary>
 public class GoogleAccountControl : IPlatformAccount {
     public static GoogleAccountControl Instance = null;
@@ -52,6 +52,7 @@ public class GoogleAccountControl : IPlatformAccount {
     
     public void SignOut() {
         GoogleSignIn.DefaultInstance.SignOut();
+        user = new GoogleSignInUser();
     }
 
     public static string RequstGetUserUniqueID() {
@@ -113,6 +114,7 @@ public class GoogleAccountControl : IPlatformAccount {
     
     public void OnDisconnect() {
         GoogleSignIn.DefaultInstance.Disconnect();
+        user = new GoogleSignInUser();
     }
     
     /// <summary>
