@@ -230,7 +230,7 @@ namespace Quaretra
             int memberScoreSum = 0;
 
             results.IngameScore = ingameScore;
-            results.TotalScore = ingameScore;
+            results.TotalScore = totalScore;
 
             // Index i lines up a member score with album.Artists[i] and album.Cards[i], so both
             // lists must be at least as long as MemberScores. A slot may have no card.
