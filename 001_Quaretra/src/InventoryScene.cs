@@ -730,6 +730,10 @@ namespace Quaretra
 		        InventoryControl.SelectedAlbumIndex = selectedIndex;
                 SetStateMain(true);
 		    }
+		    else
+		    {
+		        this.SetState(StateType.Main);
+		    }
             BackgroundImage.Instance.CoverLayout();
 		    TopView.Instance.Show();
 		}
@@ -1304,8 +1308,8 @@ namespace Quaretra
         /// </summary>
         private void ClearMaterialCards()
         {
-            // Only cards in the current display list have their IsMaterial flag cleared. The
-            // material list is emptied either way.
+            // Cards in the current display list and in the material list have their IsMaterial
+            // flag cleared. The material list is then emptied.
             int displayCardCount = this.displayCards.Count;
             for (int i = 0; i < displayCardCount; ++i)
             {
@@ -1315,6 +1319,15 @@ namespace Quaretra
                     continue;
                 }
                 displayCard.IsMaterial = false;
+            }
+            for (int i = 0; i < this.materialCards.Count; ++i)
+            {
+                Card materialCard = this.materialCards[i];
+                if (null == materialCard)
+                {
+                    continue;
+                }
+                materialCard.IsMaterial = false;
             }
             this.materialCards.Clear();
             this.sceneView.LevelupView.SetMaterialScroll(1.0f);
