@@ -132,7 +132,7 @@ namespace Quaretra
 			{
 				LoadingIndicator.Complete();
 				
-				if (reward.LeagueClass != reward.UpdateClass)
+				if (reward.LeagueClass != reward.UpdateClass && null != ranking)
 				{
 					LeagueWeeklyResultPopup.Param param = new LeagueWeeklyResultPopup.Param();
 	
