@@ -103,6 +103,16 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedFirstNewsRequestLeavesAnEmptyNewsList()
+        {
+            StartApi("{ 'Promotion.getNewsData': { 'code': -1000 } }");
+            NewsControl.Open();
+
+            Assert.Equal(-1000, Await(cb => NewsControl.GetNewsData(cb)));
+            Assert.Empty(NewsControl.GetList);
+        }
+
+        [Fact]
         public void MailboxFailuresKeepTheMessagesAndPassTheServerCode()
         {
             StartApi(Mailbox.Replace("'PostBox.takeAttachment': { 'code': 1000,", "'PostBox.delete': { 'code': -2 }, 'PostBox.takeAttachment': { 'code': -7010,"));

@@ -41,6 +41,10 @@ namespace Quaretra
         {
             Close();
             IsOpened = true;
+            if (Map == null)
+            {
+                Map = new System.Collections.Generic.Dictionary<long, NewsControl.Data>();
+            }
         }
         /// <summary>
         /// 닫긤
