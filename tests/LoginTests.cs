@@ -88,6 +88,18 @@ namespace Tests
             Assert.Equal(1, CardBookControl.CardBook.GetCardCount());
         }
 
+        [Fact]
+        public void ALoginWithNoChannelSigningInKeepsTheSavedChannel()
+        {
+            Start(Answers());
+            LoginControl.SetupAccount(AuthProvider.TEMP, "guest-1", "pw-1");
+            AccountControl.ChangeSaveAccountChannel(PlatformChannel.GUEST);
+            AccountControl.TempChannel = PlatformChannel.NONE;
+
+            Assert.Equal(1000, LoginAuto());
+            Assert.Equal(PlatformChannel.GUEST, AccountControl.SaveAccountChannel);
+        }
+
         [Theory]
         [InlineData("Account.login", -3001, -3001, false)]            // invalid account: auto login forgets it
         [InlineData("Account.login", -5002, -5002, false)]            // birth date not accepted: forgotten too

@@ -384,9 +384,9 @@ namespace Quaretra
           AuthObjectId = authObjectId;
           CreateNow = false;
 
-          // The test here is "<=", unlike the "<" used elsewhere, so a NONE temporary channel is
-          // also copied into the saved channel before the temporary one is reset.
-          if (PlatformChannel.NONE <= AccountControl.TempChannel) {
+          // The temporary channel is copied into the saved channel only when it is above NONE,
+          // before the temporary one is reset.
+          if (PlatformChannel.NONE < AccountControl.TempChannel) {
             AccountControl.SaveAccountChannel = AccountControl.TempChannel;
           }
           AccountControl.TempChannel = PlatformChannel.NONE;
