@@ -70,13 +70,17 @@ namespace Quaretra
 			{
 				LoadingIndicator.Complete();
 
-				// On any failure the callback never runs and the presenter stays open.
+				// On any failure the callback never runs and the presenter closes.
 				if (responseCode == (int)ResponseCode.OK)
 				{
 					TrackingControl.TrackEvent("02_information", "06_membership", 1);
 					TrackingControl.TrackEvent(string.Empty, string.Empty, 1);
 
 					if (callback != null) callback();
+				}
+				else
+				{
+					Close(true);
 				}
 			});
 		}
