@@ -87,7 +87,7 @@ namespace Quaretra
 			DateTime now = p.timeFunc ();
 
             // While the message is still live the countdown is shown and Update drives it;
-            // otherwise timeCheck keeps its old value.
+            // otherwise the countdown stops and the expired text is shown.
             if (now < p.expiredTime)
 			{
 				timeCheck = true;
@@ -96,6 +96,9 @@ namespace Quaretra
 			}
 			else
 			{
+				timeCheck = false;
+				remainingTime.gameObject.SetActive (false);
+				expiredTime.gameObject.SetActive (true);
 				// This reads the callback left by the previous SetData, so on a cell's first use
 				// an already expired message raises no Delete.
 				if(clickedCallback != null)
