@@ -80,7 +80,7 @@ namespace Quaretra {
     {
         // MusicRankingMap and HallOfFameMap are only created on the first successful fetch, so
         // being open does not guarantee they exist.
-        if(IsOpened)
+        if(IsOpened && MusicRankingMap != null)
         {
             RankingUserInfo value = null;
             if(MusicRankingMap.TryGetValue(code, out value))
@@ -93,7 +93,7 @@ namespace Quaretra {
 
     public static HallOfFameInfo GetHallOfFameData(short code)
     {
-        if (IsOpened)
+        if (IsOpened && HallOfFameMap != null)
         {
             HallOfFameInfo value = null;
             if (HallOfFameMap.TryGetValue(code, out value))
