@@ -153,6 +153,7 @@ namespace Quaretra
         private List<Menu> menus = null;
 
         private STATE state = STATE.MusicRanking;
+        private int remainingTimeTaskId = 0;
         /// <summary>
         /// Total width the title, the album art and the two side bars share; each bar gets half of
         /// what is left.
@@ -279,8 +280,9 @@ namespace Quaretra
             }
 
             // Each refresh starts a new countdown task. The signal cancels it once this popup has
-            // been destroyed, not when it is merely refreshed again.
-            var signal = new CancellableSignal(() => this == null);
+            // been destroyed or a later refresh has started another countdown task.
+            var taskId = ++remainingTimeTaskId;
+            var signal = new CancellableSignal(() => this == null || taskId != remainingTimeTaskId);
             CoroutineTaskManager.AddTask(RemainingTimeTask(signal, p));
         }
 
