@@ -364,7 +364,7 @@ namespace Quaretra
 				itemParam.musicTitle = musicDispData.MusicName;
 			}
 
-			if (hallOfFameData.user != null) {
+			if (hallOfFameData != null && hallOfFameData.user != null) {
 				itemParam.nationPath = hallOfFameData.user.nationCode != null ? NationDataWrapper.GetData (hallOfFameData.user.nationCode.Value).IconImagePath : null;
 				itemParam.profilePath = hallOfFameData.user.profileCode != null ? ProfileDataWrapper.GetData (hallOfFameData.user.profileCode.Value).IconImagePath : null;
 				itemParam.nickname = hallOfFameData.user.nickname;
