@@ -89,11 +89,15 @@ namespace Quaretra
 				LoadingIndicator.Complete ();
 				
 				// Only response code 1000 closes the popup and the presenter; on any other code
-				// the loading indicator is cleared and the popup stays hidden.
+				// the loading indicator is cleared and the popup is shown again.
 				if (responseCode == 1000)
 				{
 					popup.Ok ();
 					this.Close(true);
+				}
+				else
+				{
+					popup.Show ();
 				}
 			});
 		}
