@@ -153,7 +153,7 @@ namespace Quaretra
             // The notice greeting is always first, so the list is never empty even when the card
             // has no chat data; null entries in dataList are skipped.
             chatList.Add(new MyRoomChatView.Param(ChatType.Notice, string.Format(LocaleControl.GetString(20403169), UserControl.Nickname)));
-            for (int i = 0; i < dataList.Count; i++)
+            for (int i = 0; null != dataList && i < dataList.Count; i++)
             {
                 var data = dataList[i];
                 if (null == data)
