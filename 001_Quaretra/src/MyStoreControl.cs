@@ -227,9 +227,10 @@ namespace Quaretra
         /// </summary>
         public static Ext.Unity3D.Cdn.WWWFile.DownloadPath GetResetIcon(bool isRenew = false)
         {
-            // This does not check IsEvent first. With no open event, eventData is null and reading
-            // an icon path throws.
+            // This does not check IsEvent first. With no open event, eventData is null and null
+            // is returned.
             Quaretra.MyStoreInfoDataWrapper.Data eventData = GetOpenEventData();
+            if (eventData == null) return null;
             int resetCount = 0;
             if (isRenew) resetCount = RenewValue;
             else resetCount = RenewValue - 1;
