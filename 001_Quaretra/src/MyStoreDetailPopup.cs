@@ -95,6 +95,7 @@ namespace Quaretra
         private float startPosition = 0.0f;
         [SerializeField]
         private float endPosition = 0.0f;
+        private int countdownGeneration;
         //==============================================================================
         /// <summary>
         /// <see cref="Popup.OnRefresh"/>
@@ -177,9 +178,11 @@ namespace Quaretra
             // than that.
             DateTime now = DateTime.MinValue;
             DateTime time = MyStoreControl.CheckTime();
+            // Only the most recently started countdown keeps running.
+            var generation = ++countdownGeneration;
             // The Unity null check on timeText stops the loop once the popup's objects are
             // destroyed.
-            while (timeText && now < time)
+            while (timeText && now < time && generation == countdownGeneration)
             {
                 now = TimeControl.CurrentTime;
                 TimeSpan remainingTime = time - now;
@@ -192,7 +195,7 @@ namespace Quaretra
                 yield return wfef;
             }
 
-            if (!timeText) yield break;
+            if (!timeText || generation != countdownGeneration) yield break;
             // When the store time runs out during an event, refresh to pick up the next period;
             // otherwise show the ended message.
             if (MyStoreControl.IsEvent())

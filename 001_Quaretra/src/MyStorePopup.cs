@@ -64,6 +64,7 @@ namespace Quaretra
         [SerializeField] private Text refreshCountText;
         [SerializeField] private Text probabilityButtonText;
         [SerializeField] private Text transactionButtonText;
+        private int countdownGeneration;
         //--------------------------------------------------------------------------
 
         protected override void OnBuild()
@@ -139,9 +140,12 @@ namespace Quaretra
 
             var time = MyStoreControl.CheckTime();
 
+            // Only the most recently started countdown keeps running.
+            var generation = ++countdownGeneration;
+
             // The Unity null check ends the loop once the popup is destroyed. Hours drops whole
             // days, so 1 day 2 h 3 min shows as 2 h 3 min.
-            while (timeText && now < time)
+            while (timeText && now < time && generation == countdownGeneration)
             {
                 now = TimeControl.CurrentTime;
                 var remainingTime = time - now;
@@ -155,8 +159,9 @@ namespace Quaretra
                 yield return wfef;
             }
 
-            // Stops here when the popup was destroyed, so nothing touches the destroyed UI.
-            if (!timeText)
+            // Stops here when the popup was destroyed or a newer countdown has started, so nothing
+            // touches the destroyed UI or refreshes twice.
+            if (!timeText || generation != countdownGeneration)
             {
                 yield break;
             }
