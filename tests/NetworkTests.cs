@@ -186,6 +186,20 @@ namespace Tests
         }
 
         [Fact]
+        public void FailedUserDataCallReachesTheCallerWithNoPlayer()
+        {
+            StartServer(@"{ ""Account.getUserData"": { ""code"": -5101 } }");
+            NetworkHandler answered = null;
+            Player player = new Player();
+
+            AccountCommand.getUserData((handle, p) => { answered = handle; player = p; });
+
+            Assert.True(Frames(() => answered != null));
+            Assert.True(answered.isFailed);
+            Assert.Null(player);
+        }
+
+        [Fact]
         public void ListedGameCodeReachesTheCallersCallback()
         {
             StartServer(@"{ ""Account.changeNickname"": { ""code"": -5101 } }");

@@ -111,20 +111,23 @@ namespace Quaretra.Network.Command
 
         public static NetworkHandler getUserData(Action<NetworkHandler, Player> callback)
         {
-            // Unlike login, this delegate never checks isSucceed or for a null result. It casts
-            // and reads the payload directly, so a failed call throws before the callback runs,
-            // and the callback never gets a failure.
+            // Like login, this delegate checks isSucceed and for a null result before it casts
+            // and reads the payload, so on a failed call the callback runs with a null Player.
             return client.request(delegate (NetworkHandler handle)
             {
-                var arr = (JObject)handle.response.result;
-                var result = arr["user"].ToObject<Player>();
-                result.nickname = arr["nickname"].Value<string>();
-                result.createdAt = arr["createdAt"].Value<long>();
-                result.sns = (PlatformChannel)arr["sns"].Value<short>();
-                // nickChangeCount is required here, while login treats it as optional.
-                result.nickChangeCount = arr["nickChangeCount"].Value<int>();
-                //유저 한해서만 예외처리
-                Client.userObjectId = result.objectId;
+                Player result = null;
+                if (handle.isSucceed && handle.response.result != null)
+                {
+                    var arr = (JObject)handle.response.result;
+                    result = arr["user"].ToObject<Player>();
+                    result.nickname = arr["nickname"].Value<string>();
+                    result.createdAt = arr["createdAt"].Value<long>();
+                    result.sns = (PlatformChannel)arr["sns"].Value<short>();
+                    // nickChangeCount is required here, while login treats it as optional.
+                    result.nickChangeCount = arr["nickChangeCount"].Value<int>();
+                    //유저 한해서만 예외처리
+                    Client.userObjectId = result.objectId;
+                }
                 if (callback != null) callback(handle, result);
             }, false, "Account", "getUserData");
         }
