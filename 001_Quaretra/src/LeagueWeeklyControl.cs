@@ -616,7 +616,7 @@ namespace Quaretra
         {
             LeagueWeeklyCommand.getWeeklyReward((NetworkHandler handle, LeagueWeeklyReward leagueReward) =>
             {
-                if(handle.isSucceed)
+                if(handle.isSucceed && leagueReward != null)
                 {
                     UserControl.IsForcedGetMileage = true;
                     // The rewards are registered in the card book before they are recorded as

@@ -37,7 +37,16 @@ namespace Quaretra
 					{
 						// Unhandled response codes leave the presenter open with no popup.
 						case (int) ResponseCode.OK:
-							OpenRankingPopup(reward);
+							// A success with no reward data ends in a rank refresh, as the error
+							// paths do.
+							if (reward != null)
+							{
+								OpenRankingPopup(reward);
+							}
+							else
+							{
+								RequestLeagueGetRank();
+							}
 							break;
 						case (int) ResponseCode.NOT_REWARD_TIMING:
 							// Each error path ends in a rank refresh so league data matches the

@@ -41,8 +41,8 @@ namespace Quaretra.Network.Command
 		}
 
 		/// <summary>
-		/// Sends the command "getReward", not "getWeeklyReward"; a null result on success is not
-		/// guarded before the cast.
+		/// Sends the command "getReward", not "getWeeklyReward"; a null result on success is
+		/// passed to the callback as null.
 		/// </summary>
 		public static NetworkHandler getWeeklyReward( Action<NetworkHandler, LeagueWeeklyReward> callback )
 		{
@@ -52,7 +52,7 @@ namespace Quaretra.Network.Command
 				LeagueWeeklyReward leagueWeeklyReward = null;
 
 				// Setting
-				if( handle.isSucceed )
+				if( handle.isSucceed && handle.response.result != null )
 				{
 					JObject result = (JObject)handle.response.result;
 					leagueWeeklyReward = result.ToObject<LeagueWeeklyReward>();
