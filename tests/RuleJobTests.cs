@@ -112,6 +112,24 @@ namespace Tests
         }
 
         [Fact]
+        public void WeeklyRivalsFromAnUnreadableCacheStillAnswerTheCaller()
+        {
+            Connect("'LeagueWeekly.getRank':{'code':-5101}");
+            NpcControl.Open();
+            NpcControl.SetBuilding(NpcControl.TYPE.Weekly, false);
+            FileControl.WriteAllText(AssetPathControl.NPC_CACHE_PATH, "not json");
+            var rows = new Ranking[] { new LeagueWeeklyControl.WeeklyRanking(0) };
+            bool answered = false;
+
+            NpcControl.SetupNpc(rows, 1, NpcControl.TYPE.Weekly, 5, () => answered = true);
+
+            Until(() => answered);
+            Assert.Null(rows[0].User);
+            NpcControl.Close();
+            System.IO.File.Delete(AssetPathControl.NPC_CACHE_PATH);
+        }
+
+        [Fact]
         public void ResultNotesCountEachJudgementAndGoBackToJudgementOrderWhenCleared()
         {
             ResultControl.Open();

@@ -184,13 +184,19 @@ namespace Quaretra {
             int npcIndex = 0;
             LoadAsync(list =>
                       {
-                          // A missing cache only triggers a rank request here; the loop below
-                          // still reads list and will throw on null.
+                          // A missing cache triggers a rank request, asks for a rebuild next time
+                          // and leaves the rows as they are.
                           if (list == null)
                           {
                               LeagueWeeklyControl.GetRank((result) =>
                                     {
                                     });
+                              NpcControl.SetBuilding(type, true);
+                              if (callback != null)
+                              {
+                                  callback();
+                              }
+                              return;
                           }
 
                           if (0 < promote)
