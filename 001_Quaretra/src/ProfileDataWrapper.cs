@@ -103,11 +103,11 @@ namespace Quaretra {
 				while(e.MoveNext()) {
 					try {
 						Data tmp = e.Current.Value;
-						// A profile with no artist data throws on the chart comparison and is
-						// skipped by the catch below.
+						// A profile with no artist data is left out of the chart-filtered
+						// display list.
 						if (code < 0) {
 							DisplayList.Add(tmp);
-						} else if (code == tmp.artistData.ChartCode) {
+						} else if (tmp.artistData != null && code == tmp.artistData.ChartCode) {
 							DisplayList.Add(tmp);
 						}
 						
