@@ -118,7 +118,7 @@ namespace Quaretra
                 {
                     if (black != null)
                     {
-                        black.gameObject.SetActive(true);
+                        black.gameObject.SetActive(false);
                     }
 
                     if (backgroundImage != null)
