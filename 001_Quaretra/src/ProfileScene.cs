@@ -157,7 +157,7 @@ namespace Quaretra
         protected override void OnLayout()
         {
             // Only a response code of 1000 continues. On any other code InitData never runs,
-            // isRequestProfile stays false, and the next layout tries the request again.
+            // isRequestProfile stays false, and a failure popup is shown that leaves the scene.
             if (isRequestProfile == false)
             {
                 UserControl.GetBuyProfile((int responseCode) =>
@@ -166,6 +166,14 @@ namespace Quaretra
                     {
                         isRequestProfile = true;
                         InitData();
+                    }
+                    else
+                    {
+                        LoadingIndicator.Complete();
+                        Fade.Close();
+                        TopView.Instance.Active();
+                        SetState(StateType.FailRequstStatistics);
+                        OpenFailRequestStatisticsPopup(() => { OnBack(); });
                     }
                 });
             }
