@@ -166,6 +166,32 @@ namespace Tests
         }
 
         [Fact]
+        public void InOrderRewardsCreditEachGrantOnceEvenAfterAnExpEntry()
+        {
+            OpenCatalog();
+            Table<short, UserLevelData>("[{'code':1,'exp':1000,'expAccrue':0}]", v => v.code);
+            UserLevelDataWrapper.Open();
+            Connect();
+            SignIn(new Player { objectId = 7, favoriteCard = CardOf(1, 11, CardGrade.C, 1) });
+            var list = new List<RecentProvide> {
+                new RecentProvide { item = ItemCategory.NicknameChanger, quantity = 1 },
+                new RecentProvide { item = ItemCategory.NicknameChanger, quantity = 1 },
+                new RecentProvide { item = ItemCategory.PassTicket, quantity = 1 },
+                new RecentProvide { item = ItemCategory.PassTicket, quantity = 1 },
+                new RecentProvide { item = ItemCategory.Exp, quantity = 10 },
+                new RecentProvide { item = ItemCategory.Exp, quantity = 10 },
+                new RecentProvide { item = ItemCategory.FreeRuby, quantity = 5 },
+                new RecentProvide { item = ItemCategory.FreeRuby, quantity = 5 } };
+            bool shown = false;
+
+            // What a store purchase shows: one popup per grant, each credited when it closes.
+            ViewControl.PlayPurchaseDonePopup(list, () => shown = true, true);
+            Until(() => shown);
+
+            Assert.Equal((2, 2, 10, 20), (UserControl.NicknameChanger, UserControl.PassTicket, UserControl.FreeRuby, UserControl.AccrueExp));
+        }
+
+        [Fact]
         public void BuyIsRefusedBeforeAnyRequestWhenTheBalanceIsShortAndChangesNothingWhenTheServerRefuses()
         {
             OpenCatalog();

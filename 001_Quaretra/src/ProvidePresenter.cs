@@ -907,6 +907,7 @@ namespace Quaretra
 				Popup.Open("Popup_Notice_1Btn", messngeParam,
 				           (Popup popup, Popup.Result btn) => {
 					UserControl.NicknameChanger += data.NicknameChanger;
+					data.NicknameChanger = 0;
 					viewList.RemoveFirst();
 					OpenPopup(tag, openType);
 				});
@@ -936,13 +937,14 @@ namespace Quaretra
 					rewardParam.message = LocaleControl.GetString(20403905L);
 				}
 				rewardParam.type = RewardPopup.TYPE.PassTicket;
-				// Pass tickets always show and credit the full data total, even in InOrder mode,
+				// Pass tickets show and credit the full data total once, even in InOrder mode,
 				// and get no ad or offerwall button.
 				rewardParam.quantity = data.PassTicket;
 
 				Popup.OpenByScene("Popup_Reward", rewardParam,
 				                  (Popup popup, Popup.Result btn) => {
 					UserControl.PassTicket += data.PassTicket;
+					data.PassTicket = 0;
 					viewList.RemoveFirst();
 					OpenPopup(tag, openType);
 				}, null);
@@ -1025,6 +1027,7 @@ namespace Quaretra
 					UserControl.CardInvenMaxCount += inventoryMax;
 					UserControl.LastHeadphoneChargeMs = AccountCommand.lastHeadphoneCharge + UserControl.HeadphoneChargeSyncTime;
 					UserControl.SetExp(UserControl.AccrueExp + data.Exp, UserControl.CanAdvancement, false);
+					data.Exp = 0;
 					MissionControl.UserLevelup(levelPlus);
 
 					TrackingBusinessControl.SendBuyInvenExpand("Levelup", UserControl.CardInvenMaxCount);
@@ -1038,7 +1041,7 @@ namespace Quaretra
 					// keeps advancement ahead of the following popups.
 					AdvancementControl.CheckAdvancement(UserControl.CanAdvancement, () => {
 						viewList.RemoveFirst();
-						OpenPopup(tag);
+						OpenPopup(tag, (info.category == ItemCategory.None) ? ProvidePresenter.PopupOpenType.General : ProvidePresenter.PopupOpenType.InOrder);
 					});
 				});
 			}
@@ -1050,10 +1053,11 @@ namespace Quaretra
 					UserControl.CanAdvancement = true;
 				}
 				UserControl.SetExp(UserControl.AccrueExp + data.Exp, UserControl.CanAdvancement, false);
+				data.Exp = 0;
 
 				AdvancementControl.CheckAdvancement(UserControl.CanAdvancement, () => {
 					viewList.RemoveFirst();
-					OpenPopup(tag);
+					OpenPopup(tag, (info.category == ItemCategory.None) ? ProvidePresenter.PopupOpenType.General : ProvidePresenter.PopupOpenType.InOrder);
 				});
 			}
 		}
