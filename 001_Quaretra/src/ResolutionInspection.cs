@@ -148,7 +148,7 @@ namespace Quaretra
 
                             if (isPortrait)
                             {
-                                mTransform.localScale = new Vector3(screenPosition.x, scale.y, scale.z);
+                                mTransform.localScale = new Vector3(screenPosition.x, mTransform.localScale.y, scale.z);
                             }
                         }
 
@@ -210,7 +210,7 @@ namespace Quaretra
 
                             if (isPortrait)
                             {
-                                mTransform.localScale = new Vector3(halfSizeVec.x, scale.y, scale.z);
+                                mTransform.localScale = new Vector3(halfSizeVec.x, mTransform.localScale.y, scale.z);
                             }
                         }
                         break;
