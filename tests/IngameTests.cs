@@ -177,6 +177,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SkippingTheResultOfASongWithNoStarsShowsTheEmptyStars()
+        {
+            var view = new GameObject("ResultMusic").AddComponent<ResultMusicView>();
+            var stars = new GameObject("Stars");
+            var anim = stars.AddComponent<Animation>();
+            Set(view, "starBase", stars);
+            Set(view, "starAnim", anim);
+
+            // A result with zero stars plays no star clip; the player then taps to skip.
+            view.StartAnim();
+            view.SkipAnim();
+
+            Assert.True(stars.activeSelf);
+            Assert.False(anim.isPlaying);
+        }
+
+        [Fact]
         public void LeagueInfoViewShowsItsParamAndTheTimeLeft()
         {
             var go = new GameObject("LeagueInfo");

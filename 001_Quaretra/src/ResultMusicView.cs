@@ -116,7 +116,15 @@ namespace Quaretra
         public void SkipAnim()
         {
             // Uses the clip last started by StartAnim. normalizedTime 1 jumps it to its end.
-            this.starAnim[this.animName].normalizedTime = 1f;
+            if (this.animName == null)
+            {
+                return;
+            }
+            var state = this.starAnim[this.animName];
+            if (state != null)
+            {
+                state.normalizedTime = 1f;
+            }
         }
 
         /// <summary>
