@@ -128,11 +128,12 @@ namespace Quaretra
 			URLsControl.SetCdnTexture( rewardIcon, iconPath, null, 
 				(bool succeed) =>
 				{
-					// A failed load hides the icon and value and is never counted, so IsDone stays
-					// false while the row is active.
+					// A failed load hides the icon and value but is still counted, so IsDone can
+					// become true while the row is active.
 					if( !succeed){
 							rewardIcon.gameObject.SetActive(false);
 							rewardValue.gameObject.SetActive(false);
+							itemDoneCount++;
 						return ;
 					}
 						rewardIcon.gameObject.SetActive(true);
