@@ -303,15 +303,17 @@ namespace Quaretra
                             // Removes the run of the requested id on top of the stack. The Pop
                             // below then removes the entry under it as well, so the target becomes
                             // the next remaining entry.
-                            while (sceneId == sceneStack.Peek())
+                            while (0 < sceneStack.Count && sceneId == sceneStack.Peek())
                             {
                                 sceneStack.Pop();
                             }
                         }
-                        // With an empty stack this Pop throws InvalidOperationException. The
-                        // branch relies on at least one entry being present when Back reaches
-                        // here.
-                        sceneStack.Pop();
+                        // With an empty stack nothing is popped, and the empty-stack case below
+                        // falls back to Lobby.
+                        if (0 < sceneStack.Count)
+                        {
+                            sceneStack.Pop();
+                        }
 
                         // Example: the stack is [Lobby] and Back pops it. The count is now 0, so
                         // navigation falls back to Lobby and the stack is rebuilt with it.
