@@ -270,6 +270,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AScheduleWithoutALinkStillLeavesEveryScheduleListed()
+        {
+            Table<short, ScheduleData>("[{'code':1,'uri':''},{'code':2,'uri':'ss://store'}]", v => v.code);
+            ScheduleDataWrapper.Open();
+
+            Assert.Null(ScheduleDataWrapper.GetData(1).Uri);
+            Assert.Equal("store", ScheduleDataWrapper.GetData(2).Uri.Host);
+            Assert.Equal(2, ScheduleDataWrapper.DisplayList.Count);
+        }
+
+        [Fact]
         public void MissionConditionsDecideWhatEachEventAddsAndAFullCounterAwaitsItsReward()
         {
             OpenCatalog();

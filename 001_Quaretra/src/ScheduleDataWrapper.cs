@@ -142,9 +142,10 @@ namespace Quaretra
 				// when schedules are built.
 				this.MissionData = MissionDataWrapper.GetData(this.data.conditionCode);
 
-				// new Uri throws on a null or malformed uri, which stops Open for the whole
+				// A null or malformed uri leaves Uri null instead of stopping Open for the whole
 				// catalog.
-				this.Uri = new Uri(this.data.uri);
+				System.Uri uri;
+				this.Uri = System.Uri.TryCreate(this.data.uri, UriKind.Absolute, out uri) ? uri : null;
 			}
 
 			public short Code { get { return data.code; } }
