@@ -96,10 +96,9 @@ namespace Quaretra
 					{
 						if (isOn)
 						{
-							// Stores the data index, not the languageIndex that the selected check
-							// compares against, so the two agree only when entries are in index
-							// order.
-							isSelectedLaguage = (short)cellView.dataIndex;
+							// Stores the entry's languageIndex, which the selected check compares
+							// against.
+							isSelectedLaguage = (short)param.languageInfo.languageIndex;
 							// Resets every visible cell to the normal color and then colors the
 							// chosen cell, because recycled cells do not recolor on their own.
 							var childList = GetComponentsInChildren<SelectLanguageItemView>();
