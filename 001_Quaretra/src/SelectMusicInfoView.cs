@@ -87,6 +87,9 @@ namespace Quaretra
         ///<summary>ヘッドフォンイベント時の残り時間テキスト</summary>
         [SerializeField] private Text remainingTime;
 
+        ///<summary>現在の残り時間タスクの番号</summary>
+        private int remainingTimeTaskId;
+
         /// <summary>セット描画用パラメータ</summary>
         public class Param : IDisposable
         {
@@ -241,11 +244,11 @@ namespace Quaretra
             headphoneEvent.gameObject.SetActive(p.isHeadphoneEvent);
             bluetooth.gameObject.SetActive(p.isBluetooth);
 
-            // Each Refresh with a running event starts a new countdown task, and earlier ones keep
-            // running until their end or destruction.
+            // Each Refresh stops the earlier countdown task; a running event starts a new one.
+            var taskId = ++this.remainingTimeTaskId;
             if(p.isHeadphoneEvent && p.nowFunc() < p.closeTimeFunc())
             {
-                var sig = new CancellableSignal(() => this == null);
+                var sig = new CancellableSignal(() => this == null || taskId != this.remainingTimeTaskId || p.nowFunc == null || p.closeTimeFunc == null || p.headphoneCount == null);
                 CoroutineTaskManager.AddTask(RemainingTimeTask(sig, p));
             }
         }
