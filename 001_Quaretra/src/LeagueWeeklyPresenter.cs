@@ -291,6 +291,8 @@ namespace Quaretra
 			MusicRankingControl.GetStatistics(userObjectId, (code, list) =>
 			{
 				LoadingIndicator.Complete();
+				if(list == null)
+					return;
 
 				for(int i = 0; i < list.Count; ++i)
 				{

@@ -540,6 +540,10 @@ namespace Quaretra
 			MusicRankingControl.GetStatistics (userObjectId, (int code, List<NameCardStatistics> list) => {
 
 				LoadingIndicator.Complete ();
+				if (list == null) {
+					popup.Show ();
+					return;
+				}
 
 				// Each statistic queues its own textures before the preload, so the name card
 				// opens fully drawn.

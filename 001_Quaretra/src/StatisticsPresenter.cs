@@ -12,9 +12,14 @@ namespace Quaretra
 		protected override void OnOpen()
 		{
 			LoadingIndicator.Active((int)VirtualTableIndex.Get_Statistics);
-			// The response code is not checked; list is used as is and must not be null.
+			// The response code is not checked; a null list closes the presenter.
 			StatisticsControl.GetStatistics(UserControl.ObjectId, (code, list) => {
 				LoadingIndicator.Complete();
+				if (list == null)
+				{
+					Close(true);
+					return;
+				}
 
 				// preload texture
 				for (int i = 0; i < list.Count; i++)
