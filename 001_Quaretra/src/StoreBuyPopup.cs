@@ -58,11 +58,12 @@ namespace Quaretra
             var p = (Param)this.paramBuffer;
 
             // All item views are hidden first so only the one picked by the switch stays visible;
-            // cardPackStoreItem is not in this list.
+            // cardPackStoreItem is in this list too.
             recommendStoreItem.Inactive();
             diamondStoreItem.Inactive();
             rubyStoreItem.Inactive();
             rhythmPointStoreItem.Inactive();
+            cardPackStoreItem.Inactive();
             headphoneStoreItem.Inactive();
 
             switch (p.type)
