@@ -318,5 +318,20 @@ namespace Tests
             Assert.Equal(3, ScheduleControl.Map[4].Value);
             Assert.Equal(0, ScheduleControl.Map[5].Value);
         }
+
+        [Fact]
+        public void CardPackListDuringTheAdCoolTimeKeepsEveryPackWhenNoneHasTheAdCode()
+        {
+            OpenCatalog();
+            // The CARDPACK1 ad (type 6) is on and its cool time runs until 2100; no pack has the ad's code (600).
+            Connect("'Promotion.getAdminInfo':{'result':[{'code':6,'isEnable':true,'dateTime':4102444800000,'coolTimeHour':1}]}");
+            int? code = null;
+            ADControl.GetAdminInfo(c => code = c);
+            Until(() => code.HasValue);
+
+            StoreControl.UpdateCardpackList();
+
+            Assert.Equal(new short[] { 1, 2 }, StoreControl.CardPackList.ConvertAll(d => d.Code));
+        }
     }
 }

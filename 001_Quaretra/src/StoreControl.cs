@@ -551,9 +551,12 @@ public class StoreControl
 						cardPackIndex = i;
 					}
 				}
-				// cardPackIndex stays -1 if no item has the configured code, and indexing with -1
-				// throws.
-				CardPackList.Add(cardStoreData[cardPackIndex]);
+				// cardPackIndex stays -1 if no item has the configured code, and then nothing is
+				// appended.
+				if(cardPackIndex >= 0)
+				{
+					CardPackList.Add(cardStoreData[cardPackIndex]);
+				}
 			}	
 		}else
 		{
@@ -622,7 +625,10 @@ public class StoreControl
 						cardPackIndex = i;
 					}
 				}
-				EmeraldList.Add(cardStoreData[cardPackIndex]);
+				if(cardPackIndex >= 0)
+				{
+					EmeraldList.Add(cardStoreData[cardPackIndex]);
+				}
 			}	
 		}else
 		{
@@ -816,14 +822,14 @@ public class StoreControl
 			{
 				if (handle.isSucceed)
 				{
-					// If CountMap is null because the store is closed, the Add below throws.
+					// If CountMap is null because the store is closed, the counts are not stored.
 					if(CountMap != null)
 					{
 						CountMap.Clear();
-					}
-					foreach(Quaretra.Network.Model.Entity.RecommendBuyCount data in list)
-					{	
-						CountMap.Add(data.code,data.buyCount);
+						foreach(Quaretra.Network.Model.Entity.RecommendBuyCount data in list)
+						{	
+							CountMap.Add(data.code,data.buyCount);
+						}
 					}
 					if (callback != null)
 					{
@@ -1013,9 +1019,9 @@ public class StoreControl
 		if(data.LimitedDay != 0)
 		{
 			long passTime = TimeControl.CurrentTimeMs - UserControl.CreatedAt;
-			// TimeOfDay wraps at 24 hours, so TotalDays here is always below 1. For example, 36 h
-			// since the account was created gives 0.5.
-			if(data.LimitedDay < passTime.MsToDateTime().TimeOfDay.TotalDays)
+			// The elapsed time is measured in days. For example, 36 h since the account was
+			// created gives 1.5.
+			if(data.LimitedDay < TimeSpan.FromMilliseconds(passTime).TotalDays)
 			{
 				return false;
 			}
