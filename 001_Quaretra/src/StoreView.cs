@@ -457,7 +457,7 @@ namespace Quaretra
 
         /// <summary>
         /// Returns the number of itemSpaceValue widths added to the container. In double-row mode
-        /// an even count gives trunc((n-1)/2), so 6 gives 2 and 8 gives 3. An odd count gives
+        /// an even count gives n/2, so 6 gives 3 and 8 gives 4. An odd count gives
         /// (n+1)/2, so 7 gives 4.
         /// </summary>
         float GetContainerValue(int itemCount, bool doubleRow)
@@ -467,7 +467,7 @@ namespace Quaretra
             if(doubleRow)
             {
                 if (itemCount % 2 == 0)
-                    value = (float)System.Math.Truncate((itemCount - 1) * 0.5f);
+                    value = (float)System.Math.Truncate(itemCount * 0.5f);
                 else
                     value = (float)System.Math.Truncate((itemCount + 1) * 0.5f);
             }
