@@ -116,5 +116,23 @@ namespace Tests
             Assert.Equal(result, LoginAuto());
             Assert.Equal(kept, LoginControl.IsAccountExists);
         }
+
+        [Fact]
+        public void TermsAreCutAtTheFirstNewlineOfTheMiddleThirdAndOfTheLastThird()
+        {
+            StartServer();
+            // 75 characters: the middle third (25..49) has its newline at 45, the last third (50..74) at 60.
+            string first = new string('a', 45), second = new string('b', 14), third = new string('c', 14);
+            string url = ServeFile("terms.example", "kr.txt", first + "\n" + second + "\n" + third);
+            Assert.True(AssetControl.OpenStorage<long, Quaretra.Network.Model.Asset.GameConfigData>(
+                new JArray(new JObject { ["code"] = (long)GameConfig.TRM_KR_URL, ["stringValue"] = url }).ToString(), v => v.code64));
+            LocaleControl.LanguageBuiltInType = Language.Korean;
+
+            string[] terms = null;
+            new TermsAndPolicyPresenter().GetTerms((t1, t2, t3) => terms = new[] { t1, t2, t3 });
+            Assert.True(RunUntil(() => terms != null));
+
+            Assert.Equal(new[] { first, second, third }, terms);
+        }
     }
 }

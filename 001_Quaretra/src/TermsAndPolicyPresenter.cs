@@ -87,15 +87,14 @@ namespace Quaretra {
 							// gives t2Start 105 and t3Start 106.
 							int t2Start = termsText.Length / 3 + t2Idx;
 							int t3Start = termsText.Length / 3 + t2Idx + 1;
-							int t4Start = termsText.Length / 3 + t3Idx + 1;
-							int t4EndIdx = t3Start + t4Start + 1;
+							int t4Start = termsText.Length / 3 * 2 + t3Idx;
+							int t4EndIdx = t4Start + 1;
 							int t4Length = termsText.Length - t4EndIdx;
 
-							// The second and third Substring calls can run past the end of the
-							// text, and the resulting exception is caught below and reported as a
-							// failure.
+							// Any exception from these Substring calls is caught below and
+							// reported as a failure.
 							terms1 = termsText.Substring(0, t2Start);
-							terms2 = termsText.Substring(t3Start, t4Start);
+							terms2 = termsText.Substring(t3Start, t4Start - t3Start);
 							terms3 = termsText.Substring(t4EndIdx, t4Length);
 
 							if(callBack != null) {
