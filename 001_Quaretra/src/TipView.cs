@@ -24,6 +24,7 @@ namespace Quaretra
         protected Text message;
 
         private bool isSetup;
+        private int setupCount;
 
         private void Awake()
         {
@@ -38,6 +39,7 @@ namespace Quaretra
             if (isSetup) return;
 
             isSetup = true;
+            var id = ++setupCount;
 
             var text = callback();
             SetText(text);
@@ -46,7 +48,7 @@ namespace Quaretra
             Inactive();
 
             // The loop ends when the view is destroyed, Stop is called, or the game restarts.
-            var signal = new CancellableSignal(() => this == null || isSetup == false || Restart.IsRestarting == true);
+            var signal = new CancellableSignal(() => this == null || isSetup == false || setupCount != id || Restart.IsRestarting == true);
             Ext.Unity3D.CoroutineTaskManager.AddTask(OnLoop(signal, delayTime, displayTerm, callback));
         }
 
@@ -65,6 +67,7 @@ namespace Quaretra
                 yield return new WaitForSeconds(delayTime);
             }
             
+            if (CancellableSignal.IsCanceled(signal)) yield break;
             Active();
             // With displayTerm of zero or less the tip is shown once and never rotated.
             if (displayTerm > 0f)
