@@ -495,8 +495,8 @@ namespace Quaretra
                             this.sceneView.HideLoading();
                             this.sceneView.Tip.Stop();
 
-                            // The indicator turned on here stays on into the next step;
-                            // SetStateAutoLogin turns it off on completion.
+                            // The indicator turned on here stays on into the next step, which
+                            // turns it off (SetStateLoadingDone, or the login queue's answer).
                             LoadingIndicator.Active(5010);
 
                             this.sceneView.HideLoading();
@@ -541,6 +541,9 @@ namespace Quaretra
             // login queue must be passed before sign-in.
             if (LoginControl.IsAccountExists == false || LoginControl.IsLoginAvailable == false)
             {
+                if (LoadingIndicator.IsActive)
+                    LoadingIndicator.Complete();
+
                 this.SetStateMain();
             }
             else
