@@ -110,8 +110,9 @@ namespace Quaretra
             progress = 1f;
             if (null != completeCallback)
             {
-                completeCallback();
+                Action callback = completeCallback;
                 completeCallback = null;
+                callback();
             }
         }
 
