@@ -144,12 +144,12 @@ namespace Quaretra {
 					TrackingBusinessControl.SendCard("haveCard", (Card item) => true);
 					TrackingBusinessControl.SendCard("haveCard_R", (Card item) => item.Grade == CardGrade.R);
 					TrackingBusinessControl.SendCard("haveCard_S", (Card item) => item.Grade == CardGrade.S);
-					TrackingBusinessControl.SendSpecialCard("havePrismCard", (Card item) => item.IsSign);
-					TrackingBusinessControl.SendSpecialCard("havePrismCard_R", (Card item) => item.IsSign && item.Grade == CardGrade.R);
-					TrackingBusinessControl.SendSpecialCard("havePrismCard_S", (Card item) => item.IsSign && item.Grade == CardGrade.S);
-					TrackingBusinessControl.SendSpecialCard("haveSignatureCard", (Card item) => item.IsPrism);
-					TrackingBusinessControl.SendSpecialCard("haveSignatureCard_R", (Card item) => item.IsPrism && item.Grade == CardGrade.R);
-					TrackingBusinessControl.SendSpecialCard("haveSignatureCard_S", (Card item) => item.IsPrism && item.Grade == CardGrade.S);
+					TrackingBusinessControl.SendSpecialCard("havePrismCard", (Card item) => item.IsPrism);
+					TrackingBusinessControl.SendSpecialCard("havePrismCard_R", (Card item) => item.IsPrism && item.Grade == CardGrade.R);
+					TrackingBusinessControl.SendSpecialCard("havePrismCard_S", (Card item) => item.IsPrism && item.Grade == CardGrade.S);
+					TrackingBusinessControl.SendSpecialCard("haveSignatureCard", (Card item) => item.IsSign);
+					TrackingBusinessControl.SendSpecialCard("haveSignatureCard_R", (Card item) => item.IsSign && item.Grade == CardGrade.R);
+					TrackingBusinessControl.SendSpecialCard("haveSignatureCard_S", (Card item) => item.IsSign && item.Grade == CardGrade.S);
 					// One card count per displayed artist. Each pass declares its own data, and
 					// SendCard runs the predicate at once, so each count uses that pass's artist
 					// code.
