@@ -363,5 +363,23 @@ namespace Tests
             Assert.True(RunUntil(() => result != null, 10));
             Assert.False(result.isOk);
         }
+
+        [Fact]
+        public void TutorialHelpWithNoImagesClosesSoTheLobbyChainGoesOn()
+        {
+            new GameObject("Application").AddComponent<Ext.Unity3D.CoroutineTaskManager>();
+            Storage<long, LocaleData>.Open(new LocaleData[0], row => row.code64);   // no help image names
+            TutorialHelpControl.Open();
+            var go = new GameObject("Popup_Tutorial_Help");
+            go.SetActive(false);
+            Set(go.AddComponent<TutorialHelpPopup>(), "image", Child<RawImage>(go, "Image"));
+            PresenterFactory.Clear();
+            IPresenter.Result result = null;
+
+            PresenterFactory.Open(PresenterFactory.Type.TutorialHelp, new TutorialHelpPresenter.Param { state = TutorialHelpControl.STATE.Lobby }, r => result = r);
+
+            Assert.True(RunUntil(() => result != null, 10));
+            Assert.True(result.isOk);
+        }
     }
 }

@@ -29,11 +29,17 @@ namespace Quaretra {
 			if(TutorialHelpControl.GetCompleted(state)) {
 				Close(true);
 			} else {
-				List<WWWFile.DownloadPath> pathList = TutorialHelpControl.FindFullImages(state, LocaleControl.LanguageBuiltInType);
+				List<WWWFile.DownloadPath> pathList = TutorialHelpControl.FindFullImages(state, LocaleControl.LanguageBuiltInType) ?? new List<WWWFile.DownloadPath>();
 				LoadingIndicator.Active(5009);
 				// Images load one at a time; the popup opens only after the last one finishes.
 				CoroutineTaskManager.AddTask(OnTask(pathList, delegate(List<Texture2D> textures) {
 					LoadingIndicator.Complete();
+					if(textures.Count == 0) {
+						imageSaveResult.Clear();
+						imageSaveResult = null;
+						Close(true);
+						return;
+					}
 					TutorialHelpPopup.Param p2 = new TutorialHelpPopup.Param();
 					p2.btnOkIsImage = true;
 					p2.textures = textures;
