@@ -115,10 +115,12 @@ namespace Quaretra {
 											Close(true);
 										} else {
 											// 네트워크 오류
+											pop.Show();
 										}
 									});
 								} else {
 									// 네트워크 오류
+									pop.Show();
 								}
 							}, SelectedProfileCode, SelectedNationCode);
 						}
@@ -222,10 +224,12 @@ namespace Quaretra {
 										Close(true);
 									} else {
 										// 네트워크 오류
+										pop.Show();
 									}
 								});
 							} else {
 								// 네트워크 오류
+								pop.Show();
 							}
 						}, SelectedProfileCode, SelectedNationCode);
 					}
