@@ -22,12 +22,13 @@ namespace Quaretra {
 						// 자동 동기화
 						TutorialControl.TutorialStepComplete(TutorialStep.AutoSync, delegate (int resultz) {
 							LoadingIndicator.Complete();
-							// On any code other than 1000 the presenter stays open.
+							// On any code other than 1000 the presenter stays open and shows the popup again.
 							if(resultz == 1000) {
 								UserControl.TutorialStep = TutorialStep.AutoSync;
 								Close(true);
 							} else {
 								// 네트워크 오류
+								OnOpen();
 							}
 						});
 					}
