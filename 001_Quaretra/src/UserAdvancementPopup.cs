@@ -210,7 +210,7 @@ namespace Quaretra
                 }
 
                 var p = missionParams[i];
-                if (p.isCompleted == false)
+                if (p != null && p.isCompleted == false)
                 {
                     isAllComplete = false;
                 }
