@@ -26,7 +26,7 @@ namespace Ext.Unity3D.UI
                     for (int i = 0; i < sprites.Length; i++)
                     {
                         SpriteCache sc = sprites[i];
-                        if (sc != null)
+                        if (sc != null && sc.sprite != null && !spriteMap.ContainsKey(sc.sprite.name))
                             spriteMap.Add(sc.sprite.name, sc);
                     }
                 }
