@@ -154,8 +154,8 @@ namespace Ext.Unity3D.UI
 
         public static void SetRGB(this Graphic widget, float r, float g, float b)
         {
-            // new Color(r, g, b) sets alpha to 1, dropping the current alpha.
-            widget.color = new Color(r, g, b);
+            // The current alpha is kept.
+            widget.color = new Color(r, g, b, widget.color.a);
         }
 
         public static void SetRGA(this Graphic widget, float r, float g, float a)
@@ -387,8 +387,8 @@ namespace Ext.Unity3D.UI
             float btnsWidth = leftBtnWidth + leftPadding + rightBtnWidth;
             // leftStart is the right edge of the left element.
             float leftStart = -btnsWidth * 0.5f + leftBtnWidth;
-            cpab.posA = leftStart - left.rect.width * left.pivot.x;
-            cpab.posB = leftStart + leftPadding + right.rect.width * right.pivot.x;
+            cpab.posA = leftStart - leftBtnWidth * (1f - left.pivot.x);
+            cpab.posB = leftStart + leftPadding + rightBtnWidth * right.pivot.x;
             return cpab;
         }
 
@@ -399,8 +399,8 @@ namespace Ext.Unity3D.UI
             float rightBtnWidth = right.rect.width * right.localScale.x;
             float btnsWidth = leftBtnWidth + leftPadding + rightBtnWidth;
             float leftStart = -btnsWidth * 0.5f + leftBtnWidth;
-            cpab.posA = leftStart - left.rect.width * left.pivot.x;
-            cpab.posB = leftStart + leftPadding + right.rect.width * right.pivot.x;
+            cpab.posA = leftStart - leftBtnWidth * (1f - leftPivot);
+            cpab.posB = leftStart + leftPadding + rightBtnWidth * rightPivot;
             return cpab;
         }
 
