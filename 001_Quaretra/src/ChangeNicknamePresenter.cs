@@ -91,7 +91,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch (responseCode)
 				{
-					case (int)ResponseCode.OK:
+					case ResponseCode.OK:
 						OpenConfirmPopup(popup, popup.InputString, isSucceed => 
 						{ 
 							if(isSucceed) { 
@@ -107,7 +107,7 @@ namespace Quaretra
 						break;
 
 
-					case (int)ResponseCode.NOT_ENOUGH_DIAMOND:
+					case ResponseCode.NOT_ENOUGH_DIAMOND:
 						ViewControl.OpenNotice1BtnPopup(13, () => 
 						{
 							// Clearing the result before showing the popup again keeps a rejected
@@ -119,8 +119,8 @@ namespace Quaretra
 						});
 						break;
 
-					case (int)ResponseCode.DUPLICATE_NICKNAME:
-					case (int)ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
+					case ResponseCode.DUPLICATE_NICKNAME:
+					case ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
 						ViewControl.OpenNotice1BtnPopup(14, () => 
 						{
 							popup.GetResult().Clear();
@@ -145,22 +145,22 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 				switch (responseCode)
 				{
-					case (int)ResponseCode.OK:
+					case ResponseCode.OK:
 						// resultBuffer is what completeCallback receives when the input popup
 						// finishes, so it is set before the callback triggers popup.Ok.
 						this.resultBuffer.isOk = true;
 						if (null != callback) callback(true);
 						break;
 
-					case (int)ResponseCode.NOT_ENOUGH_DIAMOND:
+					case ResponseCode.NOT_ENOUGH_DIAMOND:
 						ViewControl.OpenNotice1BtnPopup(13, () =>
 						{
 							if (null != callback) callback(false);
 						});
 						break;
 
-					case (int)ResponseCode.DUPLICATE_NICKNAME:
-					case (int)ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
+					case ResponseCode.DUPLICATE_NICKNAME:
+					case ResponseCode.NICKNAME_CHANGE_DUPLICATED_NICKNAME:
 						ViewControl.OpenNotice1BtnPopup(14, () =>
 						{
 							if (null != callback) callback(false);

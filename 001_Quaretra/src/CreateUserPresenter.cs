@@ -78,13 +78,13 @@ namespace Quaretra
                             switch (responseCode)
                             {
                                 // 유저 확인 됨
-                                case (int)ResponseCode.OK:
+                                case ResponseCode.OK:
                                     LoginControl.SetupAccount(authInfo.provider, authInfo.userID, authInfo.localPassword);
                                     loginPopup.Close();
                                     Close(true);
                                     break;
                                 // 유저 없음
-                                case (int)ResponseCode.NOT_CONNECT_PLATFORM:
+                                case ResponseCode.NOT_CONNECT_PLATFORM:
                                     loginPopup.Hide();
                                     RequestCreateUser(loginPopup);
                                     break;
@@ -135,13 +135,13 @@ namespace Quaretra
                 LoadingIndicator.Complete();
                 switch (result)
                 {
-                    case (int)ResponseCode.OK:
+                    case ResponseCode.OK:
                         {
                             if (callback != null)
                                 callback(true);
                         }
                         break;
-                    case (int)ResponseCode.ALREADY_USED_AUTH_INFO:// 이미 등록된 유저
+                    case ResponseCode.ALREADY_USED_AUTH_INFO:// 이미 등록된 유저
                         {
                             ViewControl.OpenNotice1BtnPopup(13, () =>
                             {
@@ -150,8 +150,8 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ResponseCode.GUEST_ALREADY_EXIST:
-                    case (int)ResponseCode.REQUIRE_SKIP_RECOVERY:
+                    case ResponseCode.GUEST_ALREADY_EXIST:
+                    case ResponseCode.REQUIRE_SKIP_RECOVERY:
                         {
                             ViewControl.OpenNotice1BtnPopup(14, () =>
                             {
@@ -160,7 +160,7 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ResponseCode.DUPLICATE_NICKNAME:
+                    case ResponseCode.DUPLICATE_NICKNAME:
                         {
                             ViewControl.OpenNotice1BtnPopup(15, () =>
                             {
@@ -169,7 +169,7 @@ namespace Quaretra
                             });
                         }
                         break;
-                    case (int)ResponseCode.EXCEPT:
+                    case ResponseCode.EXCEPT:
                     default:
                         {
                             ViewControl.OpenNotice1BtnPopup(16, () =>

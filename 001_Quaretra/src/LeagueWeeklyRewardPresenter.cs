@@ -36,7 +36,7 @@ namespace Quaretra
 					switch (responseCode)
 					{
 						// Unhandled response codes leave the presenter open with no popup.
-						case (int) ResponseCode.OK:
+						case ResponseCode.OK:
 							// A success with no reward data ends in a rank refresh, as the error
 							// paths do.
 							if (reward != null)
@@ -48,7 +48,7 @@ namespace Quaretra
 								RequestLeagueGetRank();
 							}
 							break;
-						case (int) ResponseCode.NOT_REWARD_TIMING:
+						case ResponseCode.NOT_REWARD_TIMING:
 							// Each error path ends in a rank refresh so league data matches the
 							// server after the failed claim.
 							OpenNotReardTimingPopup(() =>
@@ -56,11 +56,11 @@ namespace Quaretra
 								RequestLeagueGetRank();
 							});
 							break;
-						case (int) ResponseCode.REWARD_TIME_OVER:
+						case ResponseCode.REWARD_TIME_OVER:
 							// 재요청
 							RequestLeagueGetRank();
 							break;
-						case (int) ResponseCode.ALREADY_RECEIVE_REWARD:
+						case ResponseCode.ALREADY_RECEIVE_REWARD:
 							OpenAlreadyReceiveRewardPopup(() =>
 							{
 								RequestLeagueGetRank();
@@ -201,7 +201,7 @@ namespace Quaretra
 				// 성공시 리그주간 내부의 체크 플래그가 true가 됨
 				switch (responseCode)
 				{
-					case (int)ResponseCode.OK:
+					case ResponseCode.OK:
 						// The presenter closes only on success; a failed request leaves it open.
 						Close(true);
 						break;

@@ -71,7 +71,7 @@ namespace Quaretra
 				LoadingIndicator.Complete();
 
 				// On any failure the callback never runs and the presenter closes.
-				if (responseCode == (int)ResponseCode.OK)
+				if (responseCode == ResponseCode.OK)
 				{
 					TrackingControl.TrackEvent("02_information", "06_membership", 1);
 					TrackingControl.TrackEvent(string.Empty, string.Empty, 1);
