@@ -163,14 +163,14 @@ namespace Quaretra
             probabilityEvent.SetActive(isProbability);
             if (isProbability)
             {
-                probabilityEventTime.text = LocaleControl.GetString(117, eventParam.probabilityEventCloseTimeFunc() - now);
+                probabilityEventTime.text = LocaleControl.GetString(LocaleCodes.CLOCK_BASE, eventParam.probabilityEventCloseTimeFunc() - now);
             }
 
             bool isDiscount = eventParam.isOpenDiscountEventFunc();
             discountEvent.SetActive(isDiscount);
             if (isDiscount)
             {
-                discountEventTime.text = LocaleControl.GetString(117, eventParam.discountEventCloseTimeFunc() - now);
+                discountEventTime.text = LocaleControl.GetString(LocaleCodes.CLOCK_BASE, eventParam.discountEventCloseTimeFunc() - now);
             }
         }
 

@@ -34,7 +34,7 @@ namespace Quaretra
         /// </summary>
         public void UpdateRemainingTime(TimeSpan time)
         {
-            remainingTime.text = LocaleControl.GetString(117, time);
+            remainingTime.text = LocaleControl.GetString(LocaleCodes.CLOCK_BASE, time);
         }
 
         /// <summary>

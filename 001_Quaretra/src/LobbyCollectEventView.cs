@@ -72,7 +72,7 @@ namespace Quaretra
             if (isWaiting)
             {
                 TimeSpan time = param.nextOpenTime() - param.timeFunc();
-                remainingTime.text = LocaleControl.GetString(117, TimeSpan.Zero < time ? time : TimeSpan.Zero);
+                remainingTime.text = LocaleControl.GetString(LocaleCodes.CLOCK_BASE, TimeSpan.Zero < time ? time : TimeSpan.Zero);
             }
         }
     }

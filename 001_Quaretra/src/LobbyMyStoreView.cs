@@ -49,7 +49,7 @@ namespace Quaretra
         private void UpdateRemainingTime()
         {
             TimeSpan time = param.nextOpenTime() - param.timeFunc();
-            remainingTime.text = LocaleControl.GetString(117, TimeSpan.Zero < time ? time : TimeSpan.Zero);
+            remainingTime.text = LocaleControl.GetString(LocaleCodes.CLOCK_BASE, TimeSpan.Zero < time ? time : TimeSpan.Zero);
         }
     }
 }

@@ -241,7 +241,7 @@ namespace Quaretra
         /// <summary>
         /// Takes the reward of one message. The reward goes to the card book and to
         /// ProvideControl under "all". Cards that did not fit are only asked for while the card
-        /// inventory has room; otherwise callback gets -7010 as the server would answer.
+        /// inventory has room; otherwise callback gets EXCEED_MAX_CARD_INVENTORY as the server would answer.
         /// </summary>
         public static void TakeAttachment(bool isInvenFullMsg, long objectId, Action<int> callback)
         {
@@ -249,7 +249,7 @@ namespace Quaretra
             {
                 if (null != callback)
                 {
-                    callback(-7010);
+                    callback(ResponseCode.EXCEED_MAX_CARD_INVENTORY);
                 }
                 return;
             }

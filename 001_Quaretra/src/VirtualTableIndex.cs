@@ -27,13 +27,13 @@ namespace Quaretra
 		Statistics = PopupLocaleCodes.STATISTICS_POPUP,
 		Select_Language = PopupLocaleCodes.SELECT_LANGUAGE_POPUP,
 		// Language names, the keys GameSettingPresenter shows for the current language.
-		Language_Korean = 31600008,
-		Language_English = 31600009,
-		Language_Spanish = 31600010,
-		Language_Portuguese = 31600049,
-		Language_Arabic = 31600063,
-		Language_Turkish = 31600064,
-		Language_Indonesian = 31600065,
+		Language_Korean = LocaleCodes.GAME_SETTING_KOREAN_TEXT,
+		Language_English = LocaleCodes.GAME_SETTING_ENGLISH_TEXT,
+		Language_Spanish = LocaleCodes.GAME_SETTING_SPANISH_TEXT,
+		Language_Portuguese = LocaleCodes.GAME_SETTING_PORTUGUESE_TEXT,
+		Language_Arabic = LocaleCodes.GAME_SETTING_ARABIC_TEXT,
+		Language_Turkish = LocaleCodes.GAME_SETTING_TURKISH_TEXT,
+		Language_Indonesian = LocaleCodes.GAME_SETTING_INDONESIAN_TEXT,
 
 		// LoadingIndicator codes: requests, preloads and scene changes, in the series of the
 		// literal codes around them.
