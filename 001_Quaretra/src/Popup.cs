@@ -261,12 +261,11 @@ namespace Quaretra
             else
             {
                 // Nothing to show: the stand-in only closes again on the next frame.
-                Popup missing = popup;
                 Wait.Active(0f, false, (data) =>
                 {
-                    if (missing && missing.IsOpened)
+                    if (popup && popup.IsOpened)
                     {
-                        missing.Abort();
+                        popup.Abort();
                     }
                 });
             }
