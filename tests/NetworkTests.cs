@@ -19,7 +19,7 @@ using NetworkHandler = Quaretra.Network.Client.NetworkHandler;
 
 namespace Tests
 {
-    // The network layer (issue 6): the client against the server stand-in on loopback, server discovery, time sync,
+    // The network layer: the client against the server stand-in on loopback, server discovery, time sync,
     // ApiExceptControl's routing of error codes, timeouts and HTTP failures, and the Storage rules.
     public class NetworkTests : GameTest
     {
