@@ -108,10 +108,10 @@ namespace Tests
             Assert.Equal(UserControl.Nickname, nickname.text);
 
             // Screen-lock channels, as LoadingIndicator (7773) and Wait (7774) notify them: one bit a source.
-            BroadcastTunnel<int, bool>.Notify(7773, true);
+            BroadcastTunnel<int, bool>.Notify(LoadingIndicator.SCREEN_LOCK, true);
             BroadcastTunnel<int, bool>.Notify(7774, true);
             Assert.True(ViewControl.IsScreenLocked);
-            BroadcastTunnel<int, bool>.Notify(7773, false);
+            BroadcastTunnel<int, bool>.Notify(LoadingIndicator.SCREEN_LOCK, false);
             Assert.True(ViewControl.IsScreenLocked);
             BroadcastTunnel<int, bool>.Notify(7774, false);
             Assert.False(ViewControl.IsScreenLocked);
