@@ -285,11 +285,9 @@ public class CSecureVarBase
         }
 
         // 무결성 검사값 설정
-        {
-            // The checksum covers only the slot just written, and is kept current even while
-            // notification is off so that enabling it later does not find a stale value.
-            SetIntegrityCheckValue(nNewIndex);
-        }
+        // The checksum covers only the slot just written, and is kept current even while
+        // notification is off so that enabling it later does not find a stale value.
+        SetIntegrityCheckValue(nNewIndex);
 
         return true;
     }
