@@ -16,8 +16,8 @@ namespace Quaretra {
 		[SerializeField] protected	UnityEngine.UI.Image	right =  null;
 		[SerializeField] protected	UnityEngine.UI.Image	bottom =  null;
 		/// <summary>
-		/// Reference screen rect in UI units; yMax is above yMin, so height is negative and the
-		/// sizing below uses its magnitude.
+		/// Reference screen rect in UI units; the default's yMin is above its yMax, so its height is
+		/// negative, and the sizing and the top and bottom edges below do not depend on the sign.
 		/// </summary>
 		[SerializeField] protected  Rect	screenSize = Rect.MinMaxRect(-320.0f, + 240.0f, +320.0f, -240.0f);
 		[SerializeField] protected	int 	bezelMinSize = 1000;
@@ -47,7 +47,7 @@ namespace Quaretra {
 			if( useTop && top ) {
 				var t = top.rectTransform;
 				t.SetSize( new Vector2( bezelMaxSize, bezelMinSize ) );
-				t.SetBottomPosition( new Vector2( 0, screenSize.yMax ) );
+				t.SetBottomPosition( new Vector2( 0, Mathf.Max( screenSize.yMin, screenSize.yMax ) ) );
 			}
 			if( useRight && right ) {
 				var t = right.rectTransform;
@@ -57,7 +57,7 @@ namespace Quaretra {
 			if( useBottom && bottom ) {
 				var t = bottom.rectTransform;
 				t.SetSize( new Vector2( bezelMaxSize, bezelMinSize ) );
-				t.SetTopPosition( new Vector2( 0, screenSize.yMin ) );
+				t.SetTopPosition( new Vector2( 0, Mathf.Min( screenSize.yMin, screenSize.yMax ) ) );
 			}
 		}
 
