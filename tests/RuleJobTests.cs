@@ -112,19 +112,36 @@ namespace Tests
         }
 
         [Fact]
-        public void WeeklyRivalsFromAnUnreadableCacheStillAnswerTheCaller()
+        public void WeeklyRivalsFromAnUnreadableCacheAreRebuiltAndFillTheEmptyRows()
         {
             Connect("'LeagueWeekly.getRank':{'code':-5101}");
+            Table<short, NpcData>("[{'code':0,'profile':3},{'code':1,'profile':4}]", v => v.code);
+            Table<short, NationData>("[]", v => v.code);
+            Table<short, CardGradeData>("[{'code':4,'maxLevel':1}]", v => v.code);
+            Table<short, CardData>("[{'code':11}]", v => v.code);
+            Table<short, LeagueWeeklyInfoData>("[{'code':1,'classColor':'#ffffff','npcCardMingrade':4}]", v => v.code);
+            NpcDataWrapper.Open();
+            NationDataWrapper.Open();
+            CardGradeDataWrapper.Open();
+            CardDataWrapper.Open();
+            LeagueWeeklyInfoDataWrapper.Open();
             NpcControl.Open();
             NpcControl.SetBuilding(NpcControl.TYPE.Weekly, false);
             FileControl.WriteAllText(AssetPathControl.NPC_CACHE_PATH, "not json");
-            var rows = new Ranking[] { new LeagueWeeklyControl.WeeklyRanking(0) };
-            bool answered = false;
+            int maxCount = LeagueWeeklyControl.MaxCount;
+            LeagueWeeklyControl.MaxCount = 2;
 
-            NpcControl.SetupNpc(rows, 1, NpcControl.TYPE.Weekly, 5, () => answered = true);
+            // One player in a league of two: the rival's row is empty until the NPCs are set up.
+            LeagueWeeklyControl.Open(new Quaretra.Network.Model.Entity.LeagueWeekly {
+                leagueClass = (Quaretra.Network.Model.Entity.LeagueWeeklyClass)1,
+                ranking = new[] { new LeagueWeeklyRanking(0) { objectId = 5, score1 = 1000,
+                    favoriteCard = new Quaretra.Network.Model.Entity.CardEntity { card = 11, grade = (CardGrade)4, level = 1 } } } });
 
-            Until(() => answered);
-            Assert.Null(rows[0].User);
+            var rival = LeagueWeeklyControl.League.RankingList[1];
+            Until(() => rival.User != null);
+            Assert.InRange(rival.Score, 950, 999);
+            LeagueWeeklyControl.MaxCount = maxCount;
+            LeagueWeeklyControl.Close();
             NpcControl.Close();
             System.IO.File.Delete(AssetPathControl.NPC_CACHE_PATH);
         }

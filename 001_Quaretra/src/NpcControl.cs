@@ -184,18 +184,15 @@ namespace Quaretra {
             int npcIndex = 0;
             LoadAsync(list =>
                       {
-                          // A missing cache triggers a rank request, asks for a rebuild next time
-                          // and leaves the rows as they are.
+                          // A missing or unreadable cache triggers a rank request and a rebuild,
+                          // and the rows are then filled from the rebuilt cache.
                           if (list == null)
                           {
                               LeagueWeeklyControl.GetRank((result) =>
                                     {
                                     });
                               NpcControl.SetBuilding(type, true);
-                              if (callback != null)
-                              {
-                                  callback();
-                              }
+                              InitNpc(ranking.Length, type, () => SettingNpc(ranking, lastRank, tempCard, type, promote, callback));
                               return;
                           }
 
