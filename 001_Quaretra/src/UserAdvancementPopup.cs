@@ -210,7 +210,7 @@ namespace Quaretra
                 }
 
                 var p = missionParams[i];
-                if (p != null && p.isCompleted == false)
+                if (p.isCompleted == false)
                 {
                     isAllComplete = false;
                 }
