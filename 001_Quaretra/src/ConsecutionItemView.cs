@@ -137,9 +137,13 @@ namespace Quaretra
         //アイテム画像・バッジ・アイテム数
         void RefreshReward(Param p)
         {
-            // Without an icon path the reward stays as it was, hidden from Awake or showing the
-            // last data.
-            if (p.iconDownloadPath == null) return;
+            // Without an icon path the reward is hidden, so a cell refreshed for a new month
+            // does not keep the last month's reward.
+            if (p.iconDownloadPath == null)
+            {
+                reward.gameObject.SetActive(false);
+                return;
+            }
 
             reward.gameObject.SetActive(true);
             URLsControl.SetCdnTexture(rewardImage, p.iconDownloadPath, null);
