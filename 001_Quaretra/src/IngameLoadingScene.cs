@@ -1169,6 +1169,7 @@ namespace Quaretra
 				Log.Info("[Error] IngameLoadingScene OnLoading_6_Bgm : Failed: " + audioLoadingException.Message);
 
 				// BGM 없이 게임을 시작하지 않도록 곡 선택으로 돌아갑니다.
+				Datas.Clear();
 				SceneControl.OpenScene(SceneControl.SCENE_TYPE.SelectMusic);
 				while(CancellableSignal.IsCanceled(signal) == false)
 				{
