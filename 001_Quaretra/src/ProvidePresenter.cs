@@ -249,7 +249,7 @@ namespace Quaretra
 					OpenPassTicket(data, info, tag, openType);
 					break;
 				case ViewType.Exp:
-					OpenExp(data, info, tag);
+					OpenExp(data, info, tag, openType);
 					break;
 				}
 			}
@@ -956,7 +956,7 @@ namespace Quaretra
 			}
 		}
 		
-		private static void OpenExp(ProvideControl.Data data, Info info, string tag)
+		private static void OpenExp(ProvideControl.Data data, Info info, string tag, PopupOpenType openType)
 		{
 			if(0 < data.Exp)
 			{
@@ -976,18 +976,18 @@ namespace Quaretra
 					// displayed again on the next reward.
 					GameEventControl.ClearExtraExp();
 
-					OpenLevelup(data, info, tag);
+					OpenLevelup(data, info, tag, openType);
 				}, null);
 			}
 			else
 			{
 				GameEventControl.ClearExtraExp();
 				
-				OpenLevelup(data, info, tag);
+				OpenLevelup(data, info, tag, openType);
 			}
 		}
 
-		private static void OpenLevelup(ProvideControl.Data data, Info info, string tag)
+		private static void OpenLevelup(ProvideControl.Data data, Info info, string tag, PopupOpenType openType)
 		{
 			// A nonzero userLevel means the server reported a new level. Zero means no level-up,
 			// and only the experience is applied.
@@ -1041,7 +1041,7 @@ namespace Quaretra
 					// keeps advancement ahead of the following popups.
 					AdvancementControl.CheckAdvancement(UserControl.CanAdvancement, () => {
 						viewList.RemoveFirst();
-						OpenPopup(tag, (info.category == ItemCategory.None) ? ProvidePresenter.PopupOpenType.General : ProvidePresenter.PopupOpenType.InOrder);
+						OpenPopup(tag, openType);
 					});
 				});
 			}
@@ -1057,7 +1057,7 @@ namespace Quaretra
 
 				AdvancementControl.CheckAdvancement(UserControl.CanAdvancement, () => {
 					viewList.RemoveFirst();
-					OpenPopup(tag, (info.category == ItemCategory.None) ? ProvidePresenter.PopupOpenType.General : ProvidePresenter.PopupOpenType.InOrder);
+					OpenPopup(tag, openType);
 				});
 			}
 		}
