@@ -111,10 +111,9 @@ namespace Tests
             Assert.False(GameControl.IsCleared(second, Difficult.HARD));
         }
 
-        [Fact]
-        public void WeeklyRivalsFromAnUnreadableCacheAreRebuiltAndFillTheEmptyRows()
+        // One player in a league of two, with an unreadable rival cache; returns the rival's row.
+        static LeagueWeeklyControl.WeeklyRanking OpenLeagueOfTwo()
         {
-            Connect("'LeagueWeekly.getRank':{'code':-5101}");
             Table<short, NpcData>("[{'code':0,'profile':3},{'code':1,'profile':4}]", v => v.code);
             Table<short, NationData>("[]", v => v.code);
             Table<short, CardGradeData>("[{'code':4,'maxLevel':1}]", v => v.code);
@@ -128,7 +127,6 @@ namespace Tests
             NpcControl.Open();
             NpcControl.SetBuilding(NpcControl.TYPE.Weekly, false);
             FileControl.WriteAllText(AssetPathControl.NPC_CACHE_PATH, "not json");
-            int maxCount = LeagueWeeklyControl.MaxCount;
             LeagueWeeklyControl.MaxCount = 2;
 
             // One player in a league of two: the rival's row is empty until the NPCs are set up.
@@ -136,14 +134,41 @@ namespace Tests
                 leagueClass = (Quaretra.Network.Model.Entity.LeagueWeeklyClass)1,
                 ranking = new[] { new LeagueWeeklyRanking(0) { objectId = 5, score1 = 1000,
                     favoriteCard = new Quaretra.Network.Model.Entity.CardEntity { card = 11, grade = (CardGrade)4, level = 1 } } } });
+            return LeagueWeeklyControl.League.RankingList[1];
+        }
 
-            var rival = LeagueWeeklyControl.League.RankingList[1];
-            Until(() => rival.User != null);
-            Assert.InRange(rival.Score, 950, 999);
+        static void CloseLeague(int maxCount = 20)
+        {
             LeagueWeeklyControl.MaxCount = maxCount;
             LeagueWeeklyControl.Close();
             NpcControl.Close();
             System.IO.File.Delete(AssetPathControl.NPC_CACHE_PATH);
+        }
+
+        [Fact]
+        public void WeeklyRivalsFromAnUnreadableCacheAreRebuiltAndFillTheEmptyRows()
+        {
+            Connect("'LeagueWeekly.getRank':{'code':-5101}");
+            var rival = OpenLeagueOfTwo();
+            Until(() => rival.User != null);
+            Assert.InRange(rival.Score, 950, 999);
+            CloseLeague();
+        }
+
+        [Fact]
+        public void ARankRequestRefusedAfterThePlaysRewardsIsReportedByTheResultScreen()
+        {
+            Connect("'LeagueWeekly.getRank':{'code':-5101}");
+            OpenLeagueOfTwo();
+            var failedPopup = new GameObject("Popup_Exception_1Btn").AddComponent<Popup>();
+
+            new ResultScene().SetStateLeagueWeeklyRank();
+
+            Assert.True(RunUntil(() => failedPopup.IsOpened));
+            // The popup holds the client until it is answered; its answer would restart the game.
+            Popup.CloseAll(false);
+            Client.instance.pause(false);
+            CloseLeague();
         }
 
         [Fact]

@@ -939,14 +939,17 @@ namespace Quaretra
             {
                 LoadingIndicator.Complete();
 
-                // Only OK moves on. Any other response leaves the scene in this state with no
-                // further step.
+                // Only OK moves on. Any other response is reported as at the stage-complete step.
                 switch (response)
                 {
                     case ResponseCode.OK:
                         {
                             this.SetStateLeagueRankingRenewal();
                         }
+                        break;
+
+                    default:
+                        ApiExceptControl.Except(NetworkHandler.lastErrorCode);
                         break;
                 }
             });
