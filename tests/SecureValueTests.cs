@@ -57,6 +57,10 @@ namespace Tests
             Assert.Equal(3.25f, new CSecureVar<float>(3.25f).Get());
             Assert.Equal(-0.1, new CSecureVar<double>(-0.1).Get());
             Assert.Equal((short)-2, new CSecureVar<short>(-2).Get());
+            Assert.Equal((sbyte)-3, new CSecureVar<sbyte>(-3).Get());
+            Assert.Equal((ushort)40000, new CSecureVar<ushort>(40000).Get());
+            Assert.Equal('\u9000', new CSecureVar<char>('\u9000').Get());
+            Assert.Equal(3000000000u, new CSecureVar<uint>(3000000000u).Get());
             Assert.Equal(long.MinValue + 1, new CSecureVar<long>(long.MinValue + 1).Get());
             Assert.True(new CSecureVar<bool>(true).Get());
         }

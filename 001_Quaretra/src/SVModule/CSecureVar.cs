@@ -86,8 +86,12 @@ namespace SVModule
                         return ConvertBool(byBuffer);
                     }
 
-                    // Other 1-byte types such as byte decode through Int16 from the zero-padded
-                    // buffer and are converted back to T.
+                    // sbyte keeps its sign from the one stored byte. Other 1-byte types such as
+                    // byte decode through Int16 from the zero-padded buffer and are converted back
+                    // to T.
+                    if (typeof(T).Equals(typeof(SByte))) {
+                        return (T)Convert.ChangeType((sbyte)byBuffer[0], typeof(T));
+                    }
                     return ConvertInt16(byBuffer);
 
                 case 2:
@@ -130,6 +134,10 @@ namespace SVModule
         /// <returns></returns>
         protected T ConvertInt16(byte[] acBuff)
         {
+            // ushort and char read the same bytes unsigned, so values above 32767 stay positive.
+            if (typeof(T).Equals(typeof(UInt16)) || typeof(T).Equals(typeof(Char))) {
+                return (T)Convert.ChangeType(BitConverter.ToUInt16(acBuff, 0), typeof(T));
+            }
             Int16 value = BitConverter.ToInt16(acBuff, 0);
             return (T)Convert.ChangeType((short)value, typeof(T));
         }
@@ -140,6 +148,10 @@ namespace SVModule
         /// <returns>변수</returns>
         protected T ConvertInt32(byte[] acBuff)
         {
+            // uint reads the same bytes unsigned, so values above the int maximum stay positive.
+            if (typeof(T).Equals(typeof(UInt32))) {
+                return (T)Convert.ChangeType(BitConverter.ToUInt32(acBuff, 0), typeof(T));
+            }
             Int32 value = BitConverter.ToInt32(acBuff, 0);
             return (T)Convert.ChangeType((int)value, typeof(T));
         }
