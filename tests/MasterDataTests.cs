@@ -108,8 +108,8 @@ namespace Tests
                 ("urls", 1, new[] { new { code = 900001L, url = ResourceUrl + "sound/preview/1.ogg?v=3", version = "3", size = 2 * 1024 * 1024, isExist = true } }),
                 ("gameconfigdata", 1, new[] { new { code = (long)GameConfig.NICKNAME_MAXIMUM_LENGTH, integerValue = 9 } }),
                 ("localedata", 1, Locale("first song")),
-                // The preview sound is a code into the URLs table.
-                ("musicdata", 1, new[] { new { code = 1, localeName = 5001L, previewSound = "900001" } }),
+                // The preview sound is a code into the URLs table. Sheet names match whatever their case.
+                ("MusicData", 1, new[] { new { code = 1, localeName = 5001L, previewSound = "900001" } }),
                 ("carddata", 1, new[] { new { code = 11, artistID = 2, cardImageSmall = ResourceUrl + "card/11_s.png?v=1", cardImageLarge = ResourceUrl + "card/11_l.png?v=1" } }));
             ServeFile(Cdn, "resources/1.0.0/sound/preview/1.ogg", "preview");
             ServeFile(Cdn, "resources/1.0.0/card/11_s.png", "small");

@@ -1020,7 +1020,9 @@ namespace Quaretra
             foreach(KeyValuePair<string, AssetControl.AssetContext> pair in Bundle)
             {
                 AssetControl.AssetContext context       = pair.Value;
-                string typenameFromServer               = pair.Key;
+                // Registrations are lower-cased, so the server's sheet name is matched in lower
+                // case too.
+                string typenameFromServer               = pair.Key.ToLower();
                 OnOpenStorageParseData parseData;
                 if(parseMap.TryGetValue(typenameFromServer, out parseData))
                 {
