@@ -92,9 +92,10 @@ namespace Tests
             Table<short, ThemeTypeData>("[{'code':1}]", v => v.code);
             Table<short, ArtistData>("[{'code':1,'chartCode':1},{'code':2,'chartCode':1}]", v => v.code);
             Table<short, CardBookChartData>("[{'code':1}]", v => v.code);
-            Table<short, CardGradeData>("[{'code':0,'maxLevel':10},{'code':2,'maxLevel':30,'normalAP':3}]", v => v.code);
+            Table<short, CardGradeData>("[{'code':0,'maxLevel':10},{'code':2,'maxLevel':30,'normalAP':3,'prizmAP':5,'signAP':7}]", v => v.code);
             Table<short, CardData>("[{'code':11,'albumID':1,'theme':1,'themeTypeLarge':1,'themeTypeSmall':1,'artistID':1}," +
-                                   " {'code':12,'albumID':1,'theme':1,'themeTypeLarge':1,'themeTypeSmall':1,'artistID':2}]", v => v.code);
+                                   " {'code':12,'albumID':1,'theme':1,'themeTypeLarge':1,'themeTypeSmall':1,'artistID':2}," +
+                                   " {'code':13,'albumID':1,'theme':1,'themeTypeLarge':1,'themeTypeSmall':1,'artistID':1,'type':1}]", v => v.code);
             const string products = "[{'code':1,'price':100,'quantity':1,'paymentType':4},{'code':2,'price':30,'quantity':10,'paymentType':10}]";
             Table<short, CardStoreData>(products, v => v.code);
             Table<short, RubyStoreData>(products, v => v.code);
@@ -163,6 +164,12 @@ namespace Tests
             Assert.Equal(3, CardBookControl.CardBook.Heart);
             Assert.Equal(1, ScheduleControl.Map[100].Value);
             Assert.Equal(ScheduleStatus.BEFORE_REWARD, ScheduleControl.Map[101].Status);
+
+            // A sign card earns the grade's signature hearts.
+            int registered = 0;
+            CardBookControl.Regist(new Card(CardOf(901, 13, CardGrade.A, 1)), code => registered = code);
+            Until(() => registered != 0);
+            Assert.Equal(3 + 7, CardBookControl.CardBook.Heart);
         }
 
         [Fact]

@@ -78,13 +78,11 @@ namespace Quaretra
             }
 
             int heart = 0;
-            // Sign reads PrismHeart and Prism reads SignatureHeart; the grade table's columns are
-            // used in this pairing.
             switch (slot.Data.Type)
             {
                 case CardType.Normal:       { heart             += CardGradeDataWrapper.GetData(slot.Grade).NormalHeart;    } break;
-                case CardType.Sign:         { heart             += CardGradeDataWrapper.GetData(slot.Grade).PrismHeart;     } break;
-                case CardType.Prism:        { heart             += CardGradeDataWrapper.GetData(slot.Grade).SignatureHeart; } break;
+                case CardType.Sign:         { heart             += CardGradeDataWrapper.GetData(slot.Grade).SignatureHeart; } break;
+                case CardType.Prism:        { heart             += CardGradeDataWrapper.GetData(slot.Grade).PrismHeart;     } break;
             }
 
             int gradeIndex = -1;
