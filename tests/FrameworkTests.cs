@@ -8,6 +8,7 @@ using Ext;
 using Ext.Event;
 using Ext.Unity3D;
 using Ext.Unity3D.Cdn;
+using Ext.Unity3D.UI;
 using Newtonsoft.Json;
 using Quaretra;
 using Quaretra.Network.Model.Asset;
@@ -87,6 +88,19 @@ namespace Tests
             Assert.Equal("second", newer.Value.Utf8);
             Assert.Equal("second", File.ReadAllText(filePath));
             Assert.Equal("2", WWWFile.ReadVersion(WWWFile.MakeVersionPath(filePath)));
+        }
+
+        [Fact]
+        public void SpriteUVRectIsTrimmedOnEachSideByThatSidesPixelOffset()
+        {
+            var sprite = Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 100, 50), Vector2.zero);
+
+            Rect uv = sprite.GetUVRect(new Vector4(4, 2, 6, 8));
+
+            Assert.Equal(0.02, uv.xMin, 4);
+            Assert.Equal(0.47, uv.xMax, 4);
+            Assert.Equal(0.02, uv.yMin, 4);
+            Assert.Equal(0.42, uv.yMax, 4);
         }
 
         [Fact]

@@ -429,12 +429,12 @@ namespace Ext.Unity3D.UI
 		/// </summary>
 		public static Rect GetUVRect(this UnityEngine.Sprite sprite, Vector4 pixelOffset) {
             Rect rect = sprite.rect;
-			// Setting xMin keeps xMax, so x trims the left side; xMax then loses x + z. Example: x
-			// 0 to 100 with offset x 4 and z 2 gives 4 to 94.
+			// Setting xMin keeps xMax, so x trims the left side and z the right. Example: x 0 to
+			// 100 with offset x 4 and z 2 gives 4 to 98.
 			rect.xMin += pixelOffset.x;
             rect.yMin += pixelOffset.y;
-            rect.xMax -= (pixelOffset.x + pixelOffset.z);
-            rect.yMax -= (pixelOffset.y + pixelOffset.w);
+            rect.xMax -= pixelOffset.z;
+            rect.yMax -= pixelOffset.w;
 			
 			var texture = sprite.texture;
 			if(texture) {
