@@ -365,6 +365,30 @@ namespace Tests
         }
 
         [Fact]
+        public void SupportButtonsShowTheTextsGivenForThem()
+        {
+            var go = new GameObject("Support");
+            var view = go.AddComponent<SupportView>();
+            var manage = Child<ExpandButton>(go, "BtnManage");
+            foreach (var field in new[] { "btnCustomer", "btnTerms", "btnPrivacy", "btnHelp", "btnManage", "btnCredit", "btnSwitchAccount" })
+            {
+                var button = field == "btnManage" ? manage : Child<ExpandButton>(go, field);
+                Set(button, "layoutType", ExpandButton.LayoutType.Text);
+                Set(button, "label", Child<Text>(button.gameObject, "Label"));
+                Set(view, field, button);
+            }
+            Set(view, "email", Child<Text>(go, "Email"));
+            Set(view, "version", Child<Text>(go, "Version"));
+
+            SupportView.Param param = view.GetParam();
+            param.manageText = "manage";
+            param.creditText = "credits";
+            view.Refresh(param);
+
+            Assert.Equal("manage", manage.Text);
+        }
+
+        [Fact]
         public void TutorialHelpWithNoImagesClosesSoTheLobbyChainGoesOn()
         {
             new GameObject("Application").AddComponent<Ext.Unity3D.CoroutineTaskManager>();

@@ -90,9 +90,7 @@ namespace Quaretra
 			this.btnCustomer.Text = p.customerText;
 			this.btnTerms.Text = p.termsText;
 			this.btnPrivacy.Text = p.privacyText;
-			// The manage button is given the credit text here, so it shows the same label as the
-			// credit button.
-			this.btnManage.Text = p.creditText;
+			this.btnManage.Text = p.manageText;
 			this.btnHelp.Text = p.helpText;
 			this.btnCredit.Text = p.creditText;
 			this.email.text = p.emailText;
