@@ -156,18 +156,28 @@ namespace Tests
         }
 
         [Fact]
-        public void ARankRequestRefusedAfterThePlaysRewardsIsReportedByTheResultScreen()
+        public void ARankRequestRefusedAfterThePlaysOrTheWeeksRewardsIsReported()
         {
-            Connect("'LeagueWeekly.getRank':{'code':-5101}");
+            Connect("'LeagueWeekly.getRank':{'code':-5101},'LeagueWeekly.getReward':{'code':-11002},'Platform.getTimestamp':{'result':1700000000000}");
             OpenLeagueOfTwo();
             var failedPopup = new GameObject("Popup_Exception_1Btn").AddComponent<Popup>();
 
             new ResultScene().SetStateLeagueWeeklyRank();
-
             Assert.True(RunUntil(() => failedPopup.IsOpened));
             // The popup holds the client until it is answered; its answer would restart the game.
             Popup.CloseAll(false);
             Client.instance.pause(false);
+
+            // The week has ended: the reward claim is too late, and the rank refresh after it is refused.
+            bool synced = false;
+            TimeControl.Open(handle => synced = handle.isSucceed);
+            Until(() => synced);
+            PresenterFactory.Clear();
+            PresenterFactory.Open(PresenterFactory.Type.LeagueWeeklyReward, null, result => { });
+            Assert.True(RunUntil(() => failedPopup.IsOpened));
+            Popup.CloseAll(false);
+            Client.instance.pause(false);
+            TimeControl.Close();
             CloseLeague();
         }
 

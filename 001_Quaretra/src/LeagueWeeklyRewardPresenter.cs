@@ -202,8 +202,11 @@ namespace Quaretra
 				switch (responseCode)
 				{
 					case ResponseCode.OK:
-						// The presenter closes only on success; a failed request leaves it open.
+						// The presenter closes only on success; a failed request is reported.
 						Close(true);
+						break;
+					default:
+						ApiExceptControl.Except(responseCode);
 						break;
 				}
 			});
