@@ -939,7 +939,7 @@ namespace Quaretra
             {
                 LoadingIndicator.Complete();
 
-                // Only OK moves on. Any other response is reported as at the stage-complete step.
+                // Only OK moves on. Any other response is reported, as the stage-complete step does.
                 switch (response)
                 {
                     case ResponseCode.OK:
