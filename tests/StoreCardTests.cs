@@ -340,5 +340,24 @@ namespace Tests
 
             Assert.Equal(new short[] { 1, 2 }, StoreControl.CardPackList.ConvertAll(d => d.Code));
         }
+
+        [Fact]
+        public void TheConditionStoreTickedForTodayStaysClosedForTheRestOfTheLocalDayEastOfUtc()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                // What ConditionStorePresenter does when its popup closes with "today" ticked.
+                StoreControl.CheckConditionStoreTime = DateTime.Now.Date;
+                Assert.False(StoreControl.IsAvailableConditionStore);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
     }
 }

@@ -4,8 +4,8 @@ namespace Ext
 {
     /// <summary>
     /// Conversions between DateTime and milliseconds since the Unix epoch (1970-01-01 UTC), and
-    /// the Term of an ITiming row. DateTimes made from milliseconds are UTC; a local DateTime is
-    /// converted to UTC first, other kinds are taken as UTC.
+    /// the Term of an ITiming row. DateTimes made from milliseconds are UTC; a DateTime of any kind
+    /// is counted by its own clock, so a local date stored and read back keeps its day.
     /// </summary>
     public static class TimeExtension
     {
@@ -23,10 +23,6 @@ namespace Ext
 
         public static long DateTimeToUnixTimeMs(this DateTime time)
         {
-            if (DateTimeKind.Local == time.Kind)
-            {
-                time = time.ToUniversalTime();
-            }
             return (time.Ticks - EpochTicks) / TimeSpan.TicksPerMillisecond;
         }
 
