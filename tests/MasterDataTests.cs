@@ -140,6 +140,27 @@ namespace Tests
         }
 
         [Fact]
+        public void AResourceThatCannotBeHadEndsTheDownloadInExceptWithNothingInstalled()
+        {
+            StartServer();
+            ServeAssets(7,
+                ("urls", 1, new[] { new { code = 900001L, url = ResourceUrl + "sound/preview/1.ogg?v=3", version = "3", size = 1024, isExist = true } }),
+                ("localedata", 1, Locale("first song")),
+                ("musicdata", 1, new[] { new { code = 1, localeName = 5001L, previewSound = "900001" } }));
+            OpenAssets();
+            var sizePopup = new GameObject("Popup_Exception_2Btn").AddComponent<Popup>();
+
+            AssetControl.StartResourceDownload();
+            Assert.True(RunUntil(() => sizePopup.IsOpened));
+            sizePopup.Ok();
+            Assert.True(RunUntil(() => AssetControl.State == AssetControl.STATE.Except));
+            RunFrames(60);
+
+            Assert.Equal(AssetControl.STATE.Except, AssetControl.State);
+            Assert.Equal(0, AssetControl.InstalledAssetVersion);
+        }
+
+        [Fact]
         public void TablesAreDownloadedAgainOnlyWhenTheirVersionChanges()
         {
             StartServer();
@@ -183,10 +204,11 @@ namespace Tests
         [InlineData("bundle/common.ver", null, AssetControl.STATE.Network)]                // no version file
         [InlineData("bundle/common.json.gz", "[{", AssetControl.STATE.Network)]            // a broken bundle list
         [InlineData("asset/musicdata-1.json.gz", null, AssetControl.STATE.OpenStorage)]    // a table not there
+        [InlineData("asset/diamondstoredata-1.json.gz", null, AssetControl.STATE.OpenStorage)] // a store table not there
         public void AFileThatCannotBeHadEndsOpenInExcept(string file, string content, AssetControl.STATE stage)
         {
             StartServer();
-            ServeAssets(1, ("musicdata", 1, new[] { new { code = 1 } }), ("localedata", 1, Locale("one")));
+            ServeAssets(1, ("musicdata", 1, new[] { new { code = 1 } }), ("localedata", 1, Locale("one")), ("diamondstoredata", 1, new object[0]));
             string path = Path.Combine(ServerData, Cdn, Bucket + file);
             if (content == null)
                 File.Delete(path);

@@ -646,11 +646,11 @@ namespace Quaretra
 
         /// <summary>
         /// Runs the download phase on its own coroutine, separate from Co_. With a null signal,
-        /// only the phase's own failure paths can stop it.
+        /// only the phase's own failure paths can stop it, through a signal of its own.
         /// </summary>
         public static void StartResourceDownload(CancellableSignal signal = null)
         {
-            CoroutineTaskManager.AddTask(ResourceDownload(signal));
+            CoroutineTaskManager.AddTask(ResourceDownload(signal ?? new CancellableSignal()));
         }
 
         private static IEnumerator ResourceDownload(CancellableSignal signal)
@@ -1354,10 +1354,11 @@ namespace Quaretra
                     yield break;
             }
 
-            // A failed download here leaves the storage unopened and does not set
-            // OpenStorageFailed.
+            // A failed download here leaves the storage unopened and, as for the other tables,
+            // marks the storage phase as failed.
             if(r.Value.IsSucceed == false)
             {
+                OpenStorageFailed                           = true;
                 taskHandle.Complete();
                 yield break;
             }
