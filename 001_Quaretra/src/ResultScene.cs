@@ -447,11 +447,12 @@ namespace Quaretra
             //추가로 서버와 체크
             if (GameControl.IsCollectEvent)
             {
-                // The local event flag is turned off once the collection time has ended, so the
-                // event panel is hidden.
+                // The local event flag is turned off and the item count zeroed once the collection
+                // time has ended, so the event panel is hidden and StageComplete sends no items.
                 if (false == CollectEventControl.IsItemCollectTime())
                 {
                      GameControl.IsCollectEvent = false;
+                     GameControl.ResultsInstance.CollectEventItemCount = 0;
                 }
                  
             }
