@@ -111,6 +111,8 @@ namespace Tests
             Assert.False(GameControl.IsCleared(second, Difficult.HARD));
         }
 
+        static int maxCountBefore;
+
         // One player in a league of two, with an unreadable rival cache; returns the rival's row.
         static LeagueWeeklyControl.WeeklyRanking OpenLeagueOfTwo()
         {
@@ -127,6 +129,7 @@ namespace Tests
             NpcControl.Open();
             NpcControl.SetBuilding(NpcControl.TYPE.Weekly, false);
             FileControl.WriteAllText(AssetPathControl.NPC_CACHE_PATH, "not json");
+            maxCountBefore = LeagueWeeklyControl.MaxCount;
             LeagueWeeklyControl.MaxCount = 2;
 
             // One player in a league of two: the rival's row is empty until the NPCs are set up.
@@ -137,9 +140,9 @@ namespace Tests
             return LeagueWeeklyControl.League.RankingList[1];
         }
 
-        static void CloseLeague(int maxCount = 20)
+        static void CloseLeague()
         {
-            LeagueWeeklyControl.MaxCount = maxCount;
+            LeagueWeeklyControl.MaxCount = maxCountBefore;
             LeagueWeeklyControl.Close();
             NpcControl.Close();
             System.IO.File.Delete(AssetPathControl.NPC_CACHE_PATH);
